@@ -12,7 +12,7 @@ namespace DraleLin
 
                 // A parse that throws skips every branch, and so does an operation of none. In
                 // both cases nothing runs.
-                if (SupportOp.reproduce == SCL.operation)
+                if (SupportOp.opReproduce == SCL.operation)
                 {
                     SupportOperationCollectLogs SACL = new SupportOperationCollectLogs();
                     SupportOpContext SOC = new SupportOpContext();
@@ -27,11 +27,11 @@ namespace DraleLin
                     SupportConfig.GetSupportDirectory(ref SOC.supportPaths);
                     SACL.CollectLogsAndReproduceProblem(ref SOC);
                 }
-                else if (SupportOp.version == SCL.operation)
+                else if (SupportOp.opVersion == SCL.operation)
                 {
                     SupportConfig.GetImageFileVersion(SCL.imagePath, true);
                 }
-                else if(SupportOp.clusterResources == SCL.operation)
+                else if(SupportOp.opClusterResource == SCL.operation)
                 {
                     SupportConfig.GetClusterResources();
                 }

@@ -6,7 +6,7 @@ namespace DraleLin
 
     public class SupportCmdLine
     {
-        public SupportOp operation = SupportOp.reproduce;
+        public SupportOp operation = SupportOp.opReproduce;
         public string imagePath = string.Empty;
         public static string thisAppFilename = string.Empty;
         public static string thisApp = string.Empty;
@@ -104,11 +104,11 @@ namespace DraleLin
                     switch (cCase)
                     {
                         case 'R':
-                            operation = SupportOp.reproduce;
+                            operation = SupportOp.opReproduce;
                             break;
 
                         case 'V':
-                            operation = SupportOp.version;
+                            operation = SupportOp.opVersion;
                             if (i + 1 >= args.Length)
                             {
                                 throw new Exception("Missing file path parameter");
@@ -119,14 +119,14 @@ namespace DraleLin
                             break;
 
                         case 'C':
-                            operation = SupportOp.clusterResources;
+                            operation = SupportOp.opClusterResource;
                             break;
 
                         case '?':
                         case 'H':
                             ShowUsage();
                             // none makes Main skip every operation, so "-?" only prints help.
-                            this.operation = SupportOp.none;
+                            this.operation = SupportOp.opHelp;
                             break;
 
                         default:

@@ -6,7 +6,6 @@ using System.Net;
 using System.Security.Principal;
 using System.Web.Script.Serialization;
 using DraleLin;
-using Mivenor.Dp.Framework.Strings;
 
 namespace DraleLin
 {
@@ -39,7 +38,7 @@ namespace DraleLin
         /// </summary>
         public static string REGKEY_TS_SOFTWARE = REGKEY_TS_SOFTWAREBASE + @"\";
         public static string REGKEY_TS_SYSTEMS  = "StorageSystems";
-        public static string REGKEY_TS_SYSTEMSPATH = REGKEY_TS_SOFTWARE + @"\" + REGKEY_TS_SYSTEMS;
+        public static string REGKEY_TS_SYSTEMSPATH = REGKEY_TS_SOFTWARE + REGKEY_TS_SYSTEMS;
         public static string REGKEY_TS_USERNAME = "UserName";
         public static string REGKEY_TS_PASSWORD = "Password";
         public static string REGKEY_TS_PORT = "Port";
@@ -177,7 +176,7 @@ namespace DraleLin
 
                             foreach (StorageSystemSetting eSetting in existingSettings)
                             {
-                                if (MivenorUtilities.DoesStorageSystemAddressMatch(settings[iSetting].StorageSystemName, eSetting))
+                                if (Module1.MatchesStorageSystemAddress(settings[iSetting].StorageSystemName, eSetting))
                                 {
                                     // The old subkey is deleted before the new values are written,
                                     // so values the new setting lacks do not linger.
@@ -263,7 +262,7 @@ namespace DraleLin
                                 storageSystem.StorageSystemName = subkeyName[iIndex];
                                 // The match is made on the subkey name alone, before any values
                                 // are read.
-                                if (!MivenorUtilities.DoesStorageSystemAddressMatch(storageSystemAddress, storageSystem))
+                                if (!Module1.MatchesStorageSystemAddress(storageSystemAddress, storageSystem))
                                 {
                                     continue;
                                 }
@@ -461,7 +460,7 @@ namespace DraleLin
                                 // subkey name, so every subkey must be read before it can be
                                 // matched.
                                 login = ReadLoginValues(keyLogin);
-                                if (MivenorUtilities.DoesServerNameMatch(serverName, login))
+                                if (Module1.MatchesServerName(serverName, login))
                                 {
                                     applicationLogins.Add(login);
                                     exceptionFailed = null;
@@ -555,19 +554,19 @@ namespace DraleLin
                             {
                                 continue;
                             }
-                            if (MivenorUtilities.DoesServerNameMatch(logins[iIndex].ServerName, eLogin))
+                            if (Module1.MatchesServerName(logins[iIndex].ServerName, eLogin))
                             {
                                 // The subkey name is the sanitized server name, while the
                                 // unsanitized name is stored in the ServerName value. Lookups
                                 // match on the stored value.
-                                keyLogins.DeleteSubKey(MivenorUtilities.SanitizeServerName(logins[iIndex].ServerName), true);
+                                keyLogins.DeleteSubKey(Module1.NormalizeName(logins[iIndex].ServerName), true);
                                 break;
                             }
                         }
 
                         // Deleting and then recreating the subkey drops values the new login does
                         // not set.
-                        keyLogin = keyLogins.CreateSubKey(MivenorUtilities.SanitizeServerName(logins[iIndex].ServerName));
+                        keyLogin = keyLogins.CreateSubKey(Module1.NormalizeName(logins[iIndex].ServerName));
                         EncryptPassword ep = new EncryptPassword();
                         // Only the encrypted form reaches the registry. ReadLoginValues reverses
                         // it with Decrypt20.
@@ -670,7 +669,7 @@ namespace DraleLin
                                 // If the values cannot be read, the sanitized subkey name becomes
                                 // the server name, so a broken entry can still be matched and
                                 // reported.
-                                login.ServerName = MivenorUtilities.SanitizeServerName(strServerName);
+                                login.ServerName = Module1.NormalizeName(strServerName);
                                 login.m_exception = exceptionFailed;
                             }
                             finally
@@ -681,7 +680,7 @@ namespace DraleLin
                                 }
                             }
                             
-                            if (!MivenorUtilities.DoesServerNameMatch(serverName, login))
+                            if (!Module1.MatchesServerName(serverName, login))
                             {
                                 continue;
                             }
@@ -904,7 +903,7 @@ namespace DraleLin
                     Version verSettings;
                     Version verLatest;
 
-                    verLatest = MivenorUtilities.GetLatestAssemblyVersion();
+                    verLatest = Module1.GetFileVersion();
                     verSettings = ReadSettingsVersion();
                     // Back-level versions should upgrade:
                     if ((null != verSettings) && (null != verLatest) && (verSettings.CompareTo(verLatest) < 0))
@@ -1147,7 +1146,7 @@ namespace DraleLin
                 // Add the default server address to each criteria, thus it is
                 // returned anyway.
                 //
-                searchCriteria = MivenorUtilities.AddDefaultMachineToCriteria(searchCriteria, dictSystems);
+                searchCriteria = Module1.RemoveDuplicateSearchCriteria(searchCriteria, dictSystems);
 
                 // Obtain the subkey for each "target" storage system
                 //
@@ -1185,10 +1184,10 @@ namespace DraleLin
                         switch (searchType)
                         {
                             case (THostConfigurationSearchType.SEARCH_BY_ADDRESS):
-                                matchesCriteria = MivenorUtilities.DoesStorageSystemAddressMatch(subkeyDesiredSystem, systemSetting);
+                                matchesCriteria = Module1.MatchesStorageSystemAddress(subkeyDesiredSystem, systemSetting);
                                 break;
                             case (THostConfigurationSearchType.SEARCH_BY_GUID):
-                                matchesCriteria = MivenorUtilities.DoesGuidForStorageSystemMatch(subkeyDesiredSystem, systemSetting);
+                                matchesCriteria = Module1.MatchesArrayGuid(subkeyDesiredSystem, systemSetting);
                                 break;
                             default:
                                 throw new Exception("Unexpected search type getting storage array connection settings");
@@ -1401,7 +1400,7 @@ namespace DraleLin
             {
                 keySoftware = Registry.LocalMachine.CreateSubKey(skipSoftware);
 
-                version = MivenorUtilities.GetLatestAssemblyVersion();
+                version = Module1.GetFileVersion();
 
                 keySoftware.SetValue(REGKEY_TS_SETTINGSVERSION, version.ToString(), RegistryValueKind.String);
             }

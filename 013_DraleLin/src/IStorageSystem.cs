@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using Mivenor.Dp.Agent.Contracts;
 using System.Runtime.InteropServices;
 
 namespace DraleLin

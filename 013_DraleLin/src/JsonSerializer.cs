@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Web;
 using System.Web.Script.Serialization;
-using Mivenor.Dp.Agent.Contracts;
 
 namespace DraleLin
 {

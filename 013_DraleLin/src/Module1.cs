@@ -66,157 +66,157 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe void* EncodePointer(void* Ptr);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void DestroyMivenorException(DraleLin.CMivenorException* exception);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe DraleLin.CMivenorException* CopyMivenorException(DraleLin.CMivenorException* self, DraleLin.CMivenorException* other);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe DraleLin.CMivenorException* AssignMivenorException(DraleLin.CMivenorException* self, DraleLin.CMivenorException* other);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void OrphanAll(std._Container_base0* container);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int _wcsnicmp(ushort* first, ushort* second, ulong count);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern int iswdigit(ushort character);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe std.bd* GetMivenorExceptionMessage(DraleLin.CMivenorException* exception, std.bd* result);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int _wcsicmp(ushort* first, ushort* second);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ThrowLengthError(sbyte* message);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void* memmove(void* destination, void* source, ulong count);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void ThrowOutOfRange(sbyte* message);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void* @new(ulong size);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe std.exception* ConstructException(std.exception* self, sbyte** message);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void DestroyException(std.exception* self);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe std.exception* ConstructException(std.exception* self, std.exception* other);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void __CxxUnregisterExceptionObject(void* exceptionObject, int rethrow);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern int __CxxQueryExceptionSize();
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int __CxxDetectRethrow(void* exceptionPointers);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int __CxxRegisterExceptionObject(void* exceptionPointers, void* storage);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int __CxxExceptionFilter(void* exceptionPointers, void* type, int adjectives, void* buffer);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void _CxxThrowException(void* exceptionObject, _s__ThrowInfo* throwInfo);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void delete(void* pointer);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe DraleLin.CMivenorException* ConstructMivenorException(DraleLin.CMivenorException* self);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void FreeNative(void* pointer);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void SwapAll(std._Container_base0* self, std._Container_base0* other);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern uint SleepEx(uint milliseconds, int alertable);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void IncrementFacetReference(std.locale.facet* facet);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void __ExceptionPtrCopy(void* destination, void* source);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe std.bd* JoinStrings(std.bd* result, std.bj* values, ushort* separator, [MarshalAs(UnmanagedType.U1)] bool flag);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int _vsnwprintf(ushort* buffer, ulong count, ushort* format, sbyte* arguments);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int DnsValidateName_W(ushort* name, _DNS_NAME_FORMAT format);
@@ -225,7 +225,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe void* _getFiberPtrId();
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void _amsg_exit(int errorNumber);
@@ -234,22 +234,22 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void __security_init_cookie();
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void Sleep(uint milliseconds);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void _cexit();
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* exceptionPointers);
 
-	[DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+	[DllImport(NativeLibrary, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void terminate();
@@ -1018,13 +1018,6 @@ internal partial class Module1
 	}
 
 	internal static unsafe void DestroyValue(DraleLin.CDisconnectSnapshotTask** _Ptr)
-	{
-	}
-
-	/// <summary>
-	/// This does nothing, because placement construction never owns memory.
-	/// </summary>
-	internal static unsafe void delete(void* pointer, void* place)
 	{
 	}
 

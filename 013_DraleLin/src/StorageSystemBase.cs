@@ -8,7 +8,6 @@ namespace DraleLin
     using System.Collections.Generic;
 
     using System.Net.Security;
-    using Mivenor.Dp.Framework.Strings;
     using System.Runtime.InteropServices;
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Resources;
-using Mivenor.Dp.Framework.Strings;
 using System.Collections.Generic;
 namespace DraleLin
 {

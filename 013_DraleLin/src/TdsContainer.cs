@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 using System.Diagnostics.Contracts;
 using System.Runtime.InteropServices;
 
-using DraleLin.MivenorUtilities;
 
 namespace DraleLin
 {
@@ -28,6 +27,29 @@ namespace DraleLin
 
     public class StorageSystemSetting : StorageSystemSettingItems
     {
+        public StorageSystemSetting()
+        {
+            Initialize(false, String.Empty, null, null, null, null);
+        }
+
+        public StorageSystemSetting(StorageSystemSetting other)
+        {
+            Initialize(false, other.StorageSystemName, other.Credentials, other.ArrayGuid, other.ArrayFqdn, other.Version);
+            Port = other.Port;
+            m_exception = other.m_exception;
+        }
+
+        public StorageSystemSetting(string storageSystemName, Exception exception)
+        {
+            Initialize(false, storageSystemName, null, null, null, null);
+            m_exception = exception;
+        }
+
+        public StorageSystemSetting(bool defaultStorageSystem, String storageSystemName,
+            NetworkCredential credential, string arrayGuid, string arrayFqdn, string version)
+        {
+            Initialize(defaultStorageSystem, storageSystemName, credential, arrayGuid, arrayFqdn, version);
+        }
 
         public void Initialize(bool defaultStorageSystem, String storageSystemName, 
             NetworkCredential credential, string arrayGuid, string arrayFqdn, string version)
@@ -217,6 +239,21 @@ namespace DraleLin
 
     public class ApplicationLogin : ApplicationLoginItems
     {
+        public ApplicationLogin()
+            : this(String.Empty, null)
+        {
+        }
+
+        public ApplicationLogin(string serverName, Exception exception)
+            : this(serverName, new NetworkCredential(), ApplicationLoginType.eMsSqlLogin, AuthenticationType.AUTHTYPE_WINDOWS, exception)
+        {
+        }
+
+        public ApplicationLogin(string serverName, NetworkCredential credential,
+            ApplicationLoginType eLoginType, AuthenticationType eAuthentication, Exception exception)
+        {
+            InitializeLogin(serverName, credential, eLoginType, eAuthentication, exception);
+        }
 
         public void InitializeLogin(string serverName, NetworkCredential credential, 
             ApplicationLoginType eLoginType, AuthenticationType eAuthentication, 
@@ -330,7 +367,7 @@ namespace DraleLin
                     m_cancelOperation = true;
 
                     // Wait for a time when all the exceptions are populated from the threads.
-                    SleepEx(1000, true);
+                    Thread.Sleep(1000);
 
                     // Only upgrades with no failure of their own get the timeout or cancel
                     // exception, so a real error a worker recorded is kept.
@@ -411,7 +448,7 @@ namespace DraleLin
                 {
                     // With includeConnectionErrors false, failures that MivenorErrorHandler
                     // classes as host connection issues are left out.
-                    if (includeConnectionErrors || !MivenorErrorHandler.IsHostConnectionIssue(oneUpgrade.m_exception))
+                    if (includeConnectionErrors || !(Module1.IsHttpConnectionException(oneUpgrade.m_exception) || Module1.IsTimeoutException(oneUpgrade.m_exception)))
                     {
                         errorSettings.Add(oneUpgrade);
                     }

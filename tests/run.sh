@@ -3,7 +3,7 @@
 set -u
 cd "$(dirname "$0")/.."
 dotnet build Mivenor.slnx -nologo -v q || exit 1
-export MONO_IOMAP=all PROCESSOR_ARCHITECTURE=AMD64
+export MONO_IOMAP=all PROCESSOR_ARCHITECTURE=AMD64 PATH="$PWD/stubs/cmd:$PWD/bin:$PATH"
 export MONO_REGISTRY_PATH="$(mktemp -d)"
 runner=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)
 log=$(mktemp)

@@ -179,7 +179,9 @@ namespace DraleLin
                 cmdErrors = new StringBuilder( string.Empty );
 
                 process = new Process();
-                process.StartInfo.FileName = pathCmdIn;
+                // A batch file runs through the command interpreter, as Windows runs it.
+                process.StartInfo.FileName = "cmd.exe";
+                process.StartInfo.Arguments = string.Format( "/c \"{0}\"", pathCmdIn );
                 process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 process.StartInfo.CreateNoWindow = true;
                 // UseShellExecute must be false for stream redirection to be allowed.

@@ -420,18 +420,14 @@ namespace DraleLin
                     }
                 }
 
-                // QUIT on the first question leaves stopCapture empty. This condition still ends
-                // the loop, because response is not YES but the check uses the response value
-                // directly only for YES. Note that the loop ends on QUIT because keepChecking
-                // depends on stopCapture and response together.
-                keepChecking = ("QUIT" != stopCapture &&
+                // The loop ends on QUIT, or on YES once the user confirms the reproduction.
+                keepChecking = ("QUIT" != response &&
                                 "YES"  != response);
             }
             while (keepChecking);
 
-            // The method returns stopCapture, not response. A QUIT on the first question therefore
-            // returns an empty string, which the caller treats as not QUIT.
-            return stopCapture;
+            // YES or QUIT; the caller cancels on QUIT.
+            return response;
         }
 
         /// <summary>

@@ -1,0 +1,148 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using DraleLin;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Mivenor.Dp.Tests
+{
+    /// <summary>
+    /// The product folder and service entry the installer leaves: the service image path and a
+    /// folder with log, report, metadata and scripts\7za.exe (Debian's 7za).
+    /// </summary>
+    public class ProductFolder : IDisposable
+    {
+        public readonly string Root = Path.Combine(Path.GetTempPath(), "product-" + Guid.NewGuid().ToString("N"));
+
+        public ProductFolder()
+        {
+            foreach (string folder in new[] { "log", "report", "metadata", "scripts" })
+            {
+                Directory.CreateDirectory(Path.Combine(Root, folder));
+            }
+            Process.Start("ln", string.Format("-s /usr/bin/7za \"{0}/scripts/7za.exe\"", Root)).WaitForExit();
+            Registry.SetValue(SupConst.kRegKey_HklmTdpaService, "ImagePath", string.Format("\"{0}/Mivenor.Dp.Agent.Host.exe\" -service", Root));
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Root, true);
+        }
+    }
+
+    public class SupportReproduceTests : IClassFixture<ProductFolder>
+    {
+        readonly ProductFolder product;
+
+        public SupportReproduceTests(ProductFolder product)
+        {
+            this.product = product;
+        }
+
+        [Fact]
+        public void ReproduceCollectsTracesAndKeepsTheZipWhenUploadIsSkipped()
+        {
+            string answers = "abc\n12345\nAcme Co.\nfails to snapshot\nY\nY\nY\nY\nS\n";
+            string output = ProgramRunner.Run(typeof(SupportCmdLine).Assembly, answers, "-reproduce");
+
+            Assert.Contains("Invalid answer: 'abc'", output);
+            Assert.DoesNotContain("Unexpected error", output);
+            string[] zips = Directory.GetFiles(Path.Combine(product.Root, "support"), "Acme-Co_12345_*_fails-to-snapshot.zip");
+            Assert.Single(zips);
+            Assert.Contains(Path.GetFileName(zips[0]), output);
+            Assert.Single(Directory.GetFileSystemEntries(Path.Combine(product.Root, "support")));
+
+            Process list = Process.Start(new ProcessStartInfo("7za", "l \"" + zips[0] + "\"") { RedirectStandardOutput = true, UseShellExecute = false });
+            string listing = list.StandardOutput.ReadToEnd();
+            Assert.Contains("_ticketSummary_", listing);
+            Assert.Contains("_ModuleVersions_", listing);
+            Assert.Contains("_startVssReproTracing_", listing);
+            Assert.DoesNotContain(".zip", listing.Replace(zips[0], ""));
+        }
+
+        [Fact]
+        public void ReproducePromptEndsOnQuit()
+        {
+            SupportOpContext context = new SupportOpContext();
+            TextReader oldIn = Console.In;
+            Console.SetIn(new StringReader("Y\nN\nQ\n"));
+            try
+            {
+                Assert.Equal("QUIT", new SupportOperationCollectLogs().PromptToStartReproducing(ref context));
+            }
+            finally
+            {
+                Console.SetIn(oldIn);
+            }
+        }
+
+        [Fact]
+        public void ReadConsoleAcceptsOnlyOfferedAnswersAndGivesTheLongForm()
+        {
+            TextReader oldIn = Console.In;
+            Console.SetIn(new StringReader("maybe\n s \n\n42\n"));
+            try
+            {
+                Assert.Equal("SKIP", SupportConfig.ReadConsole(new[] { "YES", "Y", "SKIP", "S" }, ""));
+                Assert.Equal("", SupportConfig.ReadConsole(new[] { "Q", "" }, ""));
+                Assert.Equal("42", SupportConfig.ReadConsole(new[] { "Q", "DIGITS" }, ""));
+                Assert.Throws<Exception>(() => SupportConfig.ReadConsole(new[] { "Y" }, ""));
+            }
+            finally
+            {
+                Console.SetIn(oldIn);
+            }
+        }
+
+        [Fact]
+        public void TicketValidationMakesTheTagsAndRejectsBadInput()
+        {
+            SupportOpContext context = new SupportOpContext { supportTicket = "12a", companyName = "Acme" };
+            Assert.False(SupportConfig.IsValidCustomerTicket(ref context));
+
+            context = new SupportOpContext { supportTicket = "77", companyName = "Acme Co. (EU)", problemDescription = "snap_shot fails!" };
+            Assert.True(SupportConfig.IsValidCustomerTicket(ref context));
+            Assert.Equal("Acme-Co-EU", context.companyTag);
+            Assert.Equal("snap-shot-fails", context.problemTag);
+
+            context = new SupportOpContext { supportTicket = "77", companyName = " . " };
+            Assert.False(SupportConfig.IsValidCustomerTicket(ref context));
+
+            context = new SupportOpContext { supportTicket = "77", companyName = "QUIT" };
+            Assert.Throws<Exception>(() => SupportConfig.IsValidCustomerTicket(ref context));
+        }
+
+        [Fact]
+        public void CompressedFileNameParsesBack()
+        {
+            SupportOpContext context = new SupportOpContext { compressedFilePath = "/x/support\\Acme-Co_12345_20240102-030405-678_my_host_disk-full.zip" };
+            DateTime stamp = DateTime.MinValue;
+            Assert.True(SupportConfig.ParseCompressedFile(ref context, ref stamp));
+            Assert.Equal("Acme-Co", context.companyTag);
+            Assert.Equal("12345", context.supportTicket);
+            Assert.Equal("my_host", context.hostMachineTag);
+            Assert.Equal("disk-full", context.problemTag);
+            Assert.Equal(new DateTime(2024, 1, 2, 3, 4, 5, 678), stamp);
+            Assert.True(SupportConfig.IsValidCustomerTicket(ref context, false));
+
+            foreach (string bad in new[] { "Acme_1_20240102-030405-678_host.zip", "Acme_1_yesterday_host_x.zip", "Acme_1_20240102-030405-678_host_x.7z" })
+            {
+                context = new SupportOpContext { compressedFileName = bad };
+                Assert.False(SupportConfig.ParseCompressedFile(ref context, ref stamp));
+            }
+        }
+
+        [Fact]
+        public void CleanupKeepsTheZip()
+        {
+            string folder = Path.Combine(product.Root, "cleanup");
+            Directory.CreateDirectory(Path.Combine(folder, "host_installLog"));
+            File.WriteAllText(Path.Combine(folder, "host_ticketSummary.cmd"), "echo");
+            File.WriteAllText(Path.Combine(folder, "Acme_1_20240102-030405-678_host_x.zip"), "zip");
+            SupportOpContext context = new SupportOpContext();
+            SupportConfig.CleanupDirectory(ref context, folder, false);
+            Assert.Equal(new[] { Path.Combine(folder, "Acme_1_20240102-030405-678_host_x.zip") }, Directory.GetFileSystemEntries(folder));
+        }
+    }
+}

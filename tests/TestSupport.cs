@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -23,6 +26,74 @@ namespace Mivenor.Dp.Tests
             {
                 MethodInfo main = program.EntryPoint;
                 main.Invoke(null, main.GetParameters().Length == 0 ? null : new object[] { args });
+            }
+            finally
+            {
+                Console.SetOut(oldOut);
+                Console.SetIn(oldIn);
+            }
+            return output.ToString();
+        }
+    }
+
+    /// <summary>
+    /// The stand-in storage array on https://127.0.0.1:443 (also array1.example), started once for
+    /// the tests that talk to it, with the state in stubs/array/state.json.
+    /// </summary>
+    public class ArrayStub : IDisposable
+    {
+        public const string User = "admin", Password = "array-secret", Guid = "600144f0-aaaa-4000-8000-000000000001";
+        public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ArrayStub).Assembly.Location), "..", ".."));
+        readonly Process array;
+
+        public ArrayStub()
+        {
+            string certificates = Path.Combine(Path.GetTempPath(), "mivenor-array-cert");
+            Process.Start("bash", string.Format("\"{0}/stubs/array/make-cert.sh\" \"{1}\"", Root, certificates)).WaitForExit();
+            array = Process.Start(new ProcessStartInfo("dotnet", string.Format("\"{0}/bin/array/ArrayStub.dll\" --state \"{0}/stubs/array/state.json\" --urls https://127.0.0.1:443 --cert \"{1}/server.pfx\"", Root, certificates)) { UseShellExecute = false });
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", 443).Close();
+                    return;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(200);
+                }
+            }
+            throw new Exception("The stand-in storage array did not start");
+        }
+
+        public void Dispose()
+        {
+            array.Kill();
+            array.WaitForExit();
+        }
+    }
+
+    [CollectionDefinition("array")]
+    public class ArrayCollection : ICollectionFixture<ArrayStub>
+    {
+    }
+
+    /// <summary>
+    /// Types commands into the PowerShell stand-in host with a snap-in loaded.
+    /// </summary>
+    static class PowerShell
+    {
+        public static string Run(string snapIn, string command, string answers = "")
+        {
+            string path = Path.Combine(Path.GetDirectoryName(typeof(PowerShell).Assembly.Location), snapIn);
+            TextWriter oldOut = Console.Out;
+            TextReader oldIn = Console.In;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
+            Console.SetIn(new StringReader(answers));
+            try
+            {
+                System.Management.Automation.Engine.RunHost(new[] { path, "-Command", command });
             }
             finally
             {

@@ -5,7 +5,7 @@ using DraleLin;
 
 namespace Dps.Client.Powershell.Snapin
 {
-    [Cmdlet(VerbsData.Install, "IdpsUpdate", DefaultParameterSetName = "ByName", SupportsShouldProcess=true, ConfirmImpact=ConfirmImpact.Low )]
+    [Cmdlet(VerbsLifecycle.Install, "IdpsUpdate", DefaultParameterSetName = "ByName", SupportsShouldProcess=true, ConfirmImpact=ConfirmImpact.Low )]
     public class InstallDpsUpdate : TDataProtectionCmdlet
     {
         protected override void ProcessRecord()
@@ -199,7 +199,7 @@ namespace Dps.Client.Powershell.Snapin
         }
     }
 
-     [Cmdlet(VerbsData.Install, "TdpsUpdate", DefaultParameterSetName = "ByName", SupportsShouldProcess=true, ConfirmImpact=ConfirmImpact.Low )]
+     [Cmdlet(VerbsLifecycle.Install, "TdpsUpdate", DefaultParameterSetName = "ByName", SupportsShouldProcess=true, ConfirmImpact=ConfirmImpact.Low )]
     public class InstallTdpsUpdate : InstallDpsUpdate
     {
         protected override void ProcessRecord()

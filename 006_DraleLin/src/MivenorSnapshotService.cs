@@ -1,3 +1,5 @@
+using Mivenor.Dp.ControlMgt;
+
 namespace DraleLin
 {
 	/// <summary>

@@ -296,7 +296,7 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
 
                     this.WriteVerbose(" Verifying:");
                     this.WriteVerbose(string.Format("  StorageSystem: {0}", settingIn.StorageSystemName));
-                    system.VerifyArrayConnection(settingIn);
+                    system.VerifyConnectionSettings(settingIn, false);
                     WriteVerbose("   ...validated settings can be used to connect");
                     
                     this.WriteVerbose(" Verified:");

@@ -137,7 +137,8 @@ namespace DraleLin
                 return false;
             }
 
-            if (0 == String.Compare(this.StorageSystemName, StorageSystemSetting.DEFAULT_STORAGESYSTEMADDRESS))
+            // Registry key names are case-insensitive, so the marker read back matches in any case.
+            if (0 == String.Compare(this.StorageSystemName, StorageSystemSetting.DEFAULT_STORAGESYSTEMADDRESS, true))
             {
                 return true;
             }
@@ -153,7 +154,7 @@ namespace DraleLin
             }
 
             // Matches the internal marker or its display text, ignoring case. The instance check
-            // in IsDefaultStorageSystem matches only the marker and is case-sensitive.
+            // in IsDefaultStorageSystem matches only the marker.
             if (0 == String.Compare(name, StorageSystemSetting.DEFAULT_STORAGESYSTEMADDRESS, true)
                 || 0 == String.Compare(name, StorageSystemSetting.DEFAULT_STORAGESYSTEMADDRESS_DESCRIPTION, true))
             {

@@ -68,8 +68,10 @@ namespace Mivenor.Dp.Tests
 
         public void Dispose()
         {
-            array.Kill();
-            array.WaitForExit();
+            if (!array.HasExited)
+            {
+                array.Kill();
+            }
         }
     }
 

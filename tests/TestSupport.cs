@@ -44,13 +44,18 @@ namespace Mivenor.Dp.Tests
     {
         public const string User = "admin", Password = "array-secret", Guid = "600144f0-aaaa-4000-8000-000000000001";
         public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ArrayStub).Assembly.Location), "..", ".."));
+        /// <summary>
+        /// The update images, their signers' PFX files and the array's state.
+        /// </summary>
+        public static readonly string Images = Path.Combine(Path.GetTempPath(), "mivenor-update-images");
         readonly Process array;
 
         public ArrayStub()
         {
             string certificates = Path.Combine(Path.GetTempPath(), "mivenor-array-cert");
             Process.Start("bash", string.Format("\"{0}/stubs/array/make-cert.sh\" \"{1}\"", Root, certificates)).WaitForExit();
-            array = Process.Start(new ProcessStartInfo("dotnet", string.Format("\"{0}/bin/array/ArrayStub.dll\" --state \"{0}/stubs/array/state.json\" --urls https://127.0.0.1:443 --cert \"{1}/server.pfx\"", Root, certificates)) { UseShellExecute = false });
+            Process.Start("bash", string.Format("\"{0}/stubs/setup/make-image.sh\" \"{1}\"", Root, Images)).WaitForExit();
+            array = Process.Start(new ProcessStartInfo("dotnet", string.Format("\"{0}/bin/array/ArrayStub.dll\" --state \"{2}/state.json\" --urls https://127.0.0.1:443 --cert \"{1}/server.pfx\"", Root, certificates, Images)) { UseShellExecute = false });
             for (int i = 0; i < 100; i++)
             {
                 try
@@ -85,6 +90,31 @@ namespace Mivenor.Dp.Tests
     /// </summary>
     static class PowerShell
     {
+        /// <summary>
+        /// Runs the host as its own process, for a cmdlet that ends the PowerShell session. What the
+        /// test wrote to the registry is flushed first, so that the process reads it.
+        /// </summary>
+        public static string RunProcess(string snapIn, string command, string answers, params string[] flushKeys)
+        {
+            foreach (string key in flushKeys)
+            {
+                using (Microsoft.Win32.RegistryKey open = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key))
+                {
+                    open.Flush();
+                }
+            }
+            ProcessStartInfo start = new ProcessStartInfo("mono", string.Format("\"{0}/bin/powershell.exe\" \"{0}/bin/{1}\" -Command {2}", ArrayStub.Root, snapIn, command))
+            {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true,
+            };
+            Process host = Process.Start(start);
+            host.StandardInput.Write(answers);
+            host.StandardInput.Close();
+            string output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            return output;
+        }
+
         public static string Run(string snapIn, string command, string answers = "")
         {
             string path = Path.Combine(Path.GetDirectoryName(typeof(PowerShell).Assembly.Location), snapIn);

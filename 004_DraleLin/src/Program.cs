@@ -7,13 +7,15 @@ namespace DraleLin
     /// </summary>
     class Program
     {
+        // The tester runs the updater outside PowerShell: its cmdlet writes to the console.
+        class ConsoleCmdlet : PSCmdlet { }
 
         static void Main(string[] args)
         {
             bool Upd = false;
             string UpVer=string.Empty;
             
-            PSCmdlet cmdlet = null; 
+            PSCmdlet cmdlet = new ConsoleCmdlet();
             TdpsUpdater tdpsUpdater = new TdpsUpdater(cmdlet, true);
 
             tdpsUpdater.StartUpdate();

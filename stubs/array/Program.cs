@@ -15,7 +15,9 @@ if (!string.IsNullOrEmpty(certificate))
 {
     builder.WebHost.ConfigureKestrel(k => k.ConfigureHttpsDefaults(h => h.ServerCertificate = System.Security.Cryptography.X509Certificates.X509CertificateLoader.LoadPkcs12FromFile(certificate, null)));
 }
-ArrayState array = JsonSerializer.Deserialize<ArrayState>(File.ReadAllText(builder.Configuration["state"] ?? "state.json"), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+string stateFile = Path.GetFullPath(builder.Configuration["state"] ?? "state.json");
+ArrayState array = JsonSerializer.Deserialize<ArrayState>(File.ReadAllText(stateFile), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+array.Folder = Path.GetDirectoryName(stateFile);
 var app = builder.Build();
 
 app.MapPost("/zebi/api/{version}/{operation}", async (string version, string operation, HttpRequest request) =>
@@ -39,7 +41,8 @@ app.MapPost("/zebi/api/{version}/{operation}", async (string version, string ope
     }
 });
 
-// The update images the array serves at the path getTDPSInstallableVersion names.
+// The update images the array serves at the path getTDPSInstallableVersion names, with the
+// files beside them (upgrade.iss).
 app.MapGet("/{**path}", (string path) =>
 {
     string file = array.ImageFile("/" + path);
@@ -66,7 +69,7 @@ public class Image
     public string Version { get; set; }
     public string ApiVersion { get; set; }
     public string Path { get; set; }
-    public string File { get; set; }
+    public string Folder { get; set; }
 }
 
 public class ArrayState
@@ -80,6 +83,7 @@ public class ArrayState
     public List<Lun> Luns { get; set; } = new();
     public List<Image> Images { get; set; } = new();
     public List<string> Snapshots { get; set; } = new();
+    public string Folder;
 
     public bool IsAuthorized(string header)
     {
@@ -89,8 +93,9 @@ public class ArrayState
 
     public string ImageFile(string path)
     {
-        Image image = Images.FirstOrDefault(i => i.Path == path);
-        return image?.File;
+        Image image = Images.FirstOrDefault(i => Path.GetDirectoryName(i.Path) == Path.GetDirectoryName(path));
+        string file = image == null ? null : Path.Combine(Folder, image.Folder, Path.GetFileName(path));
+        return file != null && File.Exists(file) ? file : null;
     }
 
     public IResult Run(string version, string operation, JsonArray args)

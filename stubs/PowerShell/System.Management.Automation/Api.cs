@@ -250,7 +250,16 @@ namespace System.Management.Automation
 
     public abstract class Cmdlet
     {
-        internal Engine engine;
+        private Engine runtime;
+
+        /// <summary>
+        /// A cmdlet the host did not start writes to the console.
+        /// </summary>
+        internal Engine engine
+        {
+            get { return runtime ?? (runtime = new Engine(new Reflection.Assembly[0], Console.In, Console.Out)); }
+            set { runtime = value; }
+        }
 
         protected virtual void BeginProcessing() { }
         protected virtual void ProcessRecord() { }
@@ -282,8 +291,14 @@ namespace System.Management.Automation
 
     public abstract class PSCmdlet : Cmdlet
     {
+        private InvocationInfo invocation;
         public string ParameterSetName { get; internal set; }
-        public InvocationInfo MyInvocation { get; internal set; }
+
+        public InvocationInfo MyInvocation
+        {
+            get { return invocation ?? (invocation = new InvocationInfo { MyCommand = new CommandInfo { Name = GetType().Name }, BoundParameters = new Dictionary<string, object>() }); }
+            internal set { invocation = value; }
+        }
         public Host.PSHost Host { get { return engine.Host; } }
 
         public object GetVariableValue(string name)

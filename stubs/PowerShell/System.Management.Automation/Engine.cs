@@ -20,7 +20,7 @@ namespace System.Management.Automation
         private readonly Dictionary<string, Type> commands = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
         private readonly TextReader input;
         private readonly TextWriter output;
-        private Dictionary<string, object> bound;
+        private Dictionary<string, object> bound = new Dictionary<string, object>();
         internal Collection<PSObject> Objects;
         internal Host.PSHost Host = new Host.PSHost();
 

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Configuration.Install;
 using System.Drawing;
 using System.Windows.Forms;
-using Mivenor.Dp.SupportTools;
-using Mivenor.Dp.GuiSupport;
 using Mivenor.Dp.Install;
 using DraleLin.Properties;
 

@@ -5,9 +5,7 @@ using System.Collections;
 using System.Configuration.Install;
 using System.Drawing;
 using System.Windows.Forms;
-using Mivenor.Dp.SupportTools;
 using Mivenor.Dp.Install;
-using Mivenor.Dp.Platform;
 using DraleLin.Properties;
 
 namespace DraleLin

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Configuration.Install;
 using System.IO;
-using Mivenor.Dp.Support;
 using System.Drawing;
 using System.ComponentModel;
 

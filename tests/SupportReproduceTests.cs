@@ -65,34 +65,21 @@ namespace Mivenor.Dp.Tests
         public void ReproducePromptEndsOnQuit()
         {
             SupportOpContext context = new SupportOpContext();
-            TextReader oldIn = Console.In;
-            Console.SetIn(new StringReader("Y\nN\nQ\n"));
-            try
-            {
-                Assert.Equal("QUIT", new SupportOperationCollectLogs().PromptToStartReproducing(ref context));
-            }
-            finally
-            {
-                Console.SetIn(oldIn);
-            }
+            string answer = null;
+            ProgramRunner.Console("Y\nN\nQ\n", () => answer = new SupportOperationCollectLogs().PromptToStartReproducing(ref context));
+            Assert.Equal("QUIT", answer);
         }
 
         [Fact]
         public void ReadConsoleAcceptsOnlyOfferedAnswersAndGivesTheLongForm()
         {
-            TextReader oldIn = Console.In;
-            Console.SetIn(new StringReader("maybe\n s \n\n42\n"));
-            try
+            ProgramRunner.Console("maybe\n s \n\n42\n", () =>
             {
                 Assert.Equal("SKIP", SupportConfig.ReadConsole(new[] { "YES", "Y", "SKIP", "S" }, ""));
                 Assert.Equal("", SupportConfig.ReadConsole(new[] { "Q", "" }, ""));
                 Assert.Equal("42", SupportConfig.ReadConsole(new[] { "Q", "DIGITS" }, ""));
                 Assert.Throws<Exception>(() => SupportConfig.ReadConsole(new[] { "Y" }, ""));
-            }
-            finally
-            {
-                Console.SetIn(oldIn);
-            }
+            });
         }
 
         [Fact]

@@ -17,20 +17,28 @@ namespace Mivenor.Dp.Tests
     {
         public static string Run(Assembly program, string input, params string[] args)
         {
-            TextWriter oldOut = Console.Out;
-            TextReader oldIn = Console.In;
+            MethodInfo main = program.EntryPoint;
+            return Console(input, () => main.Invoke(null, main.GetParameters().Length == 0 ? null : new object[] { args }));
+        }
+
+        /// <summary>
+        /// Runs the action with the input typed at the console and returns what it printed.
+        /// </summary>
+        public static string Console(string input, Action run)
+        {
+            TextWriter oldOut = System.Console.Out;
+            TextReader oldIn = System.Console.In;
             StringWriter output = new StringWriter();
-            Console.SetOut(output);
-            Console.SetIn(new StringReader(input ?? string.Empty));
+            System.Console.SetOut(output);
+            System.Console.SetIn(new StringReader(input ?? string.Empty));
             try
             {
-                MethodInfo main = program.EntryPoint;
-                main.Invoke(null, main.GetParameters().Length == 0 ? null : new object[] { args });
+                run();
             }
             finally
             {
-                Console.SetOut(oldOut);
-                Console.SetIn(oldIn);
+                System.Console.SetOut(oldOut);
+                System.Console.SetIn(oldIn);
             }
             return output.ToString();
         }
@@ -118,21 +126,7 @@ namespace Mivenor.Dp.Tests
         public static string Run(string snapIn, string command, string answers = "")
         {
             string path = Path.Combine(Path.GetDirectoryName(typeof(PowerShell).Assembly.Location), snapIn);
-            TextWriter oldOut = Console.Out;
-            TextReader oldIn = Console.In;
-            StringWriter output = new StringWriter();
-            Console.SetOut(output);
-            Console.SetIn(new StringReader(answers));
-            try
-            {
-                System.Management.Automation.Engine.RunHost(new[] { path, "-Command", command });
-            }
-            finally
-            {
-                Console.SetOut(oldOut);
-                Console.SetIn(oldIn);
-            }
-            return output.ToString();
+            return ProgramRunner.Console(answers, () => System.Management.Automation.Engine.RunHost(new[] { path, "-Command", command }));
         }
     }
 }

@@ -72,13 +72,14 @@ namespace DraleLin
         }
 
         /// <summary>
-        /// Prints each resource the cluster service records for this node, with its values.
+        /// Prints each resource the cluster service records for this node (HKLM\Cluster\Resources),
+        /// with its values.
         /// </summary>
         public static void GetClusterResources()
         {
             using (RegistryKey resources = Registry.LocalMachine.OpenSubKey(kRegKey_ClusterResources))
             {
-                if (!IsClusterNode() || null == resources)
+                if (null == resources)
                 {
                     Console.WriteLine("This host is not a cluster node, no cluster resources found.");
                     return;

@@ -24,7 +24,7 @@ app.MapPost("/zebi/api/{version}/{operation}", async (string version, string ope
 {
     if (!array.IsAuthorized(request.Headers.Authorization.ToString()))
     {
-        return Error(401, "Authentication failed, invalid user name or password", "EZEBI_AUTH_FAILED", "The user name or password is incorrect.");
+        return ArrayState.Fail(401, "Authentication failed, invalid user name or password", "EZEBI_AUTH_FAILED", "The user name or password is incorrect.");
     }
     JsonArray arguments;
     try
@@ -33,7 +33,7 @@ app.MapPost("/zebi/api/{version}/{operation}", async (string version, string ope
     }
     catch (JsonException e)
     {
-        return Error(400, "Invalid request, the body is not a JSON array of arguments", "COMMAND_FAILED", e.Message);
+        return ArrayState.Fail(400, "Invalid request, the body is not a JSON array of arguments", "COMMAND_FAILED", e.Message);
     }
     lock (array)
     {
@@ -50,11 +50,6 @@ app.MapGet("/{**path}", (string path) =>
 });
 
 app.Run();
-
-static IResult Error(int status, string message, string code, string details)
-{
-    return Results.Json(new { message, code, details, extendedData = new Dictionary<string, string>() }, statusCode: status);
-}
 
 public class Lun
 {
@@ -224,7 +219,7 @@ public class ArrayState
 
     static object ErrorJson(string message, string details) => new { message, code = "COMMAND_FAILED", details };
 
-    static IResult Fail(int status, string message, string code, string details) =>
+    public static IResult Fail(int status, string message, string code, string details) =>
         Results.Json(new { message, code, details, extendedData = new Dictionary<string, string>() }, statusCode: status);
 
     static string Text(JsonArray args, int index) => args.Count > index ? args[index]?.ToString() : null;

@@ -61,6 +61,10 @@ namespace Mivenor.Dp.Tests
             output = PowerShell.Run(Snapin, "Add-TdpStorageSystem bad_name! -Username admin -Password x -Force");
             Assert.Contains("must be a valid IPV4 or DNS or COMPUTER name", output);
             Assert.Empty(Stored());
+
+            output = PowerShell.Run(Snapin, "Add-TdpStorageSystem my_array -Username admin -Password x", "Y\nN\n");
+            Assert.DoesNotContain("must be a valid", output);
+            Assert.Contains("could not be used to connect", output);
         }
 
         [Fact]

@@ -9,7 +9,8 @@ namespace DraleLin
     {
         /// <summary>
         /// A storage system name is an IPv4 address, a DNS or computer name, or the default
-        /// setting's marker.
+        /// setting's marker. As in Module1.ValidateHostName, a name that DNS calls non-RFC (an
+        /// underscore, as in my_array) is accepted.
         /// </summary>
         public static bool IsStorageSystemNameValid(string name)
         {
@@ -26,7 +27,7 @@ namespace DraleLin
             {
                 return name.Split('.').Length == 4 && IPAddress.TryParse(name, out address) && address.AddressFamily == AddressFamily.InterNetwork;
             }
-            return name.Length <= 255 && Regex.IsMatch(name, @"^[A-Za-z0-9]([A-Za-z0-9-]{0,61}[A-Za-z0-9])?(\.[A-Za-z0-9]([A-Za-z0-9-]{0,61}[A-Za-z0-9])?)*$");
+            return name.Length <= 255 && Regex.IsMatch(name, @"^[A-Za-z0-9_]([A-Za-z0-9_-]{0,61}[A-Za-z0-9_])?(\.[A-Za-z0-9_]([A-Za-z0-9_-]{0,61}[A-Za-z0-9_])?)*$");
         }
     }
 }

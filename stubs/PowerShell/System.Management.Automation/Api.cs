@@ -248,18 +248,53 @@ namespace System.Management.Automation
         }
     }
 
+    /// <summary>
+    /// What runs a cmdlet: the host gives each cmdlet it starts one; a cmdlet without one cannot
+    /// write.
+    /// </summary>
+    public interface ICommandRuntime
+    {
+        Host.PSHost Host { get; }
+        PSTransactionContext CurrentPSTransaction { get; }
+        void WriteDebug(string text);
+        void WriteError(ErrorRecord errorRecord);
+        void WriteObject(object sendToPipeline);
+        void WriteObject(object sendToPipeline, bool enumerateCollection);
+        void WriteProgress(ProgressRecord progressRecord);
+        void WriteProgress(long sourceId, ProgressRecord progressRecord);
+        void WriteVerbose(string text);
+        void WriteWarning(string text);
+        void WriteCommandDetail(string text);
+        bool ShouldProcess(string target);
+        bool ShouldProcess(string target, string action);
+        bool ShouldProcess(string verboseDescription, string verboseWarning, string caption);
+        bool ShouldProcess(string verboseDescription, string verboseWarning, string caption, out ShouldProcessReason shouldProcessReason);
+        bool ShouldContinue(string query, string caption);
+        bool ShouldContinue(string query, string caption, ref bool yesToAll, ref bool noToAll);
+        bool TransactionAvailable();
+        void ThrowTerminatingError(ErrorRecord errorRecord);
+    }
+
+    /// <summary>
+    /// No transactions are used here: the types exist for ICommandRuntime's members.
+    /// </summary>
+    public sealed class PSTransactionContext : IDisposable
+    {
+        public void Dispose() { }
+    }
+
+    public class ProgressRecord
+    {
+    }
+
     public abstract class Cmdlet
     {
-        private Engine runtime;
-
         /// <summary>
-        /// A cmdlet the host did not start writes to the console.
+        /// The host that started the cmdlet; null for a cmdlet made outside a host.
         /// </summary>
-        internal Engine engine
-        {
-            get { return runtime ?? (runtime = new Engine(new Reflection.Assembly[0], Console.In, Console.Out)); }
-            set { runtime = value; }
-        }
+        internal Engine engine;
+
+        public ICommandRuntime CommandRuntime { get; set; }
 
         protected virtual void BeginProcessing() { }
         protected virtual void ProcessRecord() { }
@@ -272,20 +307,43 @@ namespace System.Management.Automation
             EndProcessing();
         }
 
-        public void WriteObject(object sendToPipeline) { engine.WriteObject(sendToPipeline); }
-        public void WriteError(ErrorRecord errorRecord) { engine.WriteError(this, errorRecord); }
-        public void WriteVerbose(string text) { engine.WriteStream(this, "Verbose", text); }
-        public void WriteDebug(string text) { engine.WriteStream(this, "Debug", text); }
-        public void WriteWarning(string text) { engine.WriteStream(this, "Warning", text); }
-
-        public void ThrowTerminatingError(ErrorRecord errorRecord)
+        /// <summary>
+        /// As in Windows PowerShell, a cmdlet without a command runtime throws when it writes.
+        /// </summary>
+        private ICommandRuntime Runtime(string member)
         {
-            throw new PipelineStoppedException(errorRecord);
+            if (null == CommandRuntime)
+            {
+                throw new NotImplementedException(member);
+            }
+            return CommandRuntime;
         }
 
+        public void WriteObject(object sendToPipeline) { Runtime("WriteObject").WriteObject(sendToPipeline); }
+        public void WriteError(ErrorRecord errorRecord) { Runtime("WriteError").WriteError(errorRecord); }
+        public void WriteVerbose(string text) { Runtime("WriteVerbose").WriteVerbose(text); }
+        public void WriteDebug(string text) { Runtime("WriteDebug").WriteDebug(text); }
+        public void WriteWarning(string text) { Runtime("WriteWarning").WriteWarning(text); }
+
+        /// <summary>
+        /// Without a command runtime the record's exception is thrown.
+        /// </summary>
+        public void ThrowTerminatingError(ErrorRecord errorRecord)
+        {
+            if (null == CommandRuntime)
+            {
+                throw errorRecord.Exception;
+            }
+            CommandRuntime.ThrowTerminatingError(errorRecord);
+        }
+
+        /// <summary>
+        /// Without a command runtime every operation goes ahead.
+        /// </summary>
         public bool ShouldProcess(string verboseDescription, string verboseWarning, string caption, out ShouldProcessReason shouldProcessReason)
         {
-            return engine.ShouldProcess(this, verboseDescription, verboseWarning, caption, out shouldProcessReason);
+            shouldProcessReason = ShouldProcessReason.None;
+            return null == CommandRuntime || CommandRuntime.ShouldProcess(verboseDescription, verboseWarning, caption, out shouldProcessReason);
         }
     }
 
@@ -299,7 +357,7 @@ namespace System.Management.Automation
             get { return invocation ?? (invocation = new InvocationInfo { MyCommand = new CommandInfo { Name = GetType().Name }, BoundParameters = new Dictionary<string, object>() }); }
             internal set { invocation = value; }
         }
-        public Host.PSHost Host { get { return engine.Host; } }
+        public Host.PSHost Host { get { return null == engine ? null : engine.Host; } }
 
         public object GetVariableValue(string name)
         {

@@ -87,6 +87,7 @@ namespace System.Management.Automation
             }
             PSCmdlet cmdlet = (PSCmdlet)Activator.CreateInstance(type);
             cmdlet.engine = this;
+            cmdlet.CommandRuntime = new CommandRuntime(this, cmdlet);
             CmdletAttribute attribute = (CmdletAttribute)type.GetCustomAttributes(typeof(CmdletAttribute), false).First();
             string name = attribute.VerbName + "-" + attribute.NounName;
             bound = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
@@ -151,7 +152,7 @@ namespace System.Management.Automation
             output.WriteLine("    + FullyQualifiedErrorId : {0}", record.FullyQualifiedErrorId);
         }
 
-        internal void WriteStream(Cmdlet cmdlet, string stream, string text)
+        internal void WriteStream(string stream, string text)
         {
             if ("Warning" == stream || IsSet(stream))
             {
@@ -174,12 +175,97 @@ namespace System.Management.Automation
             {
                 return true;
             }
+            return Ask(caption, verboseWarning, "[Y] Yes  [N] No").StartsWith("Y", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// Asks the question and returns the answer typed: "Y" for an empty line, "N" at the end
+        /// of the input.
+        /// </summary>
+        private string Ask(string caption, string query, string choices)
+        {
             output.WriteLine();
             output.WriteLine(caption);
-            output.WriteLine(verboseWarning);
-            output.Write("[Y] Yes  [N] No  (default is \"Y\"): ");
+            output.WriteLine(query);
+            output.Write(choices + "  (default is \"Y\"): ");
             string answer = (input.ReadLine() ?? "N").Trim();
-            return answer.Length == 0 || answer.StartsWith("Y", StringComparison.OrdinalIgnoreCase);
+            return answer.Length == 0 ? "Y" : answer;
+        }
+
+        /// <summary>
+        /// The command runtime the host gives each cmdlet it starts.
+        /// </summary>
+        private sealed class CommandRuntime : ICommandRuntime
+        {
+            private readonly Engine engine;
+            private readonly Cmdlet cmdlet;
+
+            internal CommandRuntime(Engine engine, Cmdlet cmdlet)
+            {
+                this.engine = engine;
+                this.cmdlet = cmdlet;
+            }
+
+            public Host.PSHost Host { get { return engine.Host; } }
+            public PSTransactionContext CurrentPSTransaction { get { return null; } }
+            public void WriteDebug(string text) { engine.WriteStream("Debug", text); }
+            public void WriteError(ErrorRecord errorRecord) { engine.WriteError(cmdlet, errorRecord); }
+            public void WriteObject(object sendToPipeline) { engine.WriteObject(sendToPipeline); }
+            public void WriteProgress(ProgressRecord progressRecord) { }
+            public void WriteProgress(long sourceId, ProgressRecord progressRecord) { }
+            public void WriteVerbose(string text) { engine.WriteStream("Verbose", text); }
+            public void WriteWarning(string text) { engine.WriteStream("Warning", text); }
+            public void WriteCommandDetail(string text) { }
+            public bool TransactionAvailable() { return false; }
+            public void ThrowTerminatingError(ErrorRecord errorRecord) { throw new PipelineStoppedException(errorRecord); }
+
+            public void WriteObject(object sendToPipeline, bool enumerateCollection)
+            {
+                IEnumerable items = sendToPipeline as IEnumerable;
+                foreach (object item in enumerateCollection && null != items && !(sendToPipeline is string) ? items : new[] { sendToPipeline })
+                {
+                    engine.WriteObject(item);
+                }
+            }
+
+            public bool ShouldProcess(string target)
+            {
+                return ShouldProcess(target, ((PSCmdlet)cmdlet).MyInvocation.MyCommand.Name);
+            }
+
+            public bool ShouldProcess(string target, string action)
+            {
+                string description = string.Format("Performing the operation \"{0}\" on target \"{1}\".", action, target);
+                return ShouldProcess(description, "Are you sure you want to perform this action?" + Environment.NewLine + description, "Confirm");
+            }
+
+            public bool ShouldProcess(string verboseDescription, string verboseWarning, string caption)
+            {
+                ShouldProcessReason reason;
+                return ShouldProcess(verboseDescription, verboseWarning, caption, out reason);
+            }
+
+            public bool ShouldProcess(string verboseDescription, string verboseWarning, string caption, out ShouldProcessReason shouldProcessReason)
+            {
+                return engine.ShouldProcess(cmdlet, verboseDescription, verboseWarning, caption, out shouldProcessReason);
+            }
+
+            public bool ShouldContinue(string query, string caption)
+            {
+                return engine.Ask(caption, query, "[Y] Yes  [N] No").StartsWith("Y", StringComparison.OrdinalIgnoreCase);
+            }
+
+            public bool ShouldContinue(string query, string caption, ref bool yesToAll, ref bool noToAll)
+            {
+                if (yesToAll || noToAll)
+                {
+                    return yesToAll;
+                }
+                string answer = engine.Ask(caption, query, "[Y] Yes  [A] Yes to All  [N] No  [L] No to All").ToUpperInvariant();
+                yesToAll = answer == "A";
+                noToAll = answer == "L";
+                return yesToAll || answer.StartsWith("Y");
+            }
         }
 
         internal object GetVariableValue(string name)

@@ -51,6 +51,7 @@ namespace Mivenor.Dp.Tests
                 Gui.Click(form, "btnCancel");
             }));
             Assert.Single(Uploaded("31001"), f => Path.GetFileName(f).StartsWith("Acme-Co_31001_") && f.EndsWith("_backup-fails.zip"));
+            ProductFolder.AssertCollected(Uploaded("31001")[0]);
             Assert.Empty(Directory.GetFiles(Path.Combine(product.Root, "support")));
             Assert.Equal("31001", main.lastSupportTicket);
         }

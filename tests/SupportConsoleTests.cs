@@ -30,6 +30,8 @@ namespace Mivenor.Dp.Tests
             {
                 resource.SetValue("Name", "Cluster Disk 1");
                 resource.SetValue("Type", "Physical Disk");
+                resource.SetValue("PossibleOwners", new[] { "node1", "node2" });
+                resource.SetValue("Signature", new byte[] { 0x0a, 0xff });
             }
             try
             {
@@ -37,6 +39,8 @@ namespace Mivenor.Dp.Tests
                 Assert.Contains("Resource: 4f1b2c3d-0000-4000-8000-000000000001", output);
                 Assert.Contains("Name: Cluster Disk 1", output);
                 Assert.Contains("Type: Physical Disk", output);
+                Assert.Contains("PossibleOwners: node1, node2", output);
+                Assert.Contains("Signature: 0aff", output);
             }
             finally
             {

@@ -9,7 +9,7 @@ namespace Mivenor.Dp.Tests
 {
     /// <summary>
     /// The product folder and service entry the installer leaves: the service image path and a
-    /// folder with log, report, metadata and scripts\7za.exe (Debian's 7za).
+    /// folder with log, report, metadata, setup.log and scripts\7za.exe (Debian's 7za).
     /// </summary>
     public class ProductFolder : IDisposable
     {
@@ -22,12 +22,36 @@ namespace Mivenor.Dp.Tests
                 Directory.CreateDirectory(Path.Combine(Root, folder));
             }
             Process.Start("ln", string.Format("-s /usr/bin/7za \"{0}/scripts/7za.exe\"", Root)).WaitForExit();
+            foreach (string file in new[] { "log/agent.txt", "report/snapshots.txt", "metadata/set1.bcd", "setup.log" })
+            {
+                File.WriteAllText(Path.Combine(Root, file), file);
+            }
             Registry.SetValue(SupConst.kRegKey_HklmTdpaService, "ImagePath", string.Format("\"{0}/Mivenor.Dp.Agent.Host.exe\" -service", Root));
         }
 
         public void Dispose()
         {
             Directory.Delete(Root, true);
+        }
+
+        static string SevenZip(string arguments)
+        {
+            Process run = Process.Start(new ProcessStartInfo("7za", arguments) { RedirectStandardOutput = true, UseShellExecute = false });
+            return run.StandardOutput.ReadToEnd();
+        }
+
+        /// <summary>
+        /// The zip's file names; asserts that it holds the product's files and the environment listing.
+        /// </summary>
+        public static string AssertCollected(string zip)
+        {
+            string listing = SevenZip("l \"" + zip + "\"");
+            foreach (string file in new[] { "_tdpsLogs/agent.txt", "_tdpsReports/snapshots.txt", "_tdpsMetadata/set1.bcd", "_installLog/setup.log" })
+            {
+                Assert.Contains(file, listing);
+            }
+            Assert.Contains("PROCESSOR_ARCHITECTURE=AMD64", SevenZip("e -so \"" + zip + "\" *_hostMachine_*_out.txt -r"));
+            return listing;
         }
     }
 
@@ -53,8 +77,7 @@ namespace Mivenor.Dp.Tests
             Assert.Contains(Path.GetFileName(zips[0]), output);
             Assert.Single(Directory.GetFileSystemEntries(Path.Combine(product.Root, "support")));
 
-            Process list = Process.Start(new ProcessStartInfo("7za", "l \"" + zips[0] + "\"") { RedirectStandardOutput = true, UseShellExecute = false });
-            string listing = list.StandardOutput.ReadToEnd();
+            string listing = ProductFolder.AssertCollected(zips[0]);
             Assert.Contains("_ticketSummary_", listing);
             Assert.Contains("_ModuleVersions_", listing);
             Assert.Contains("_startVssReproTracing_", listing);

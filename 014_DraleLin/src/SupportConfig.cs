@@ -91,7 +91,11 @@ namespace DraleLin
                         Console.WriteLine("Resource: {0}", resourceId);
                         foreach (string valueName in resource.GetValueNames())
                         {
-                            Console.WriteLine("  {0}: {1}", valueName, resource.GetValue(valueName));
+                            // A list (REG_MULTI_SZ) prints its strings, a binary value its bytes in hex.
+                            object value = resource.GetValue(valueName);
+                            string[] list = value as string[];
+                            byte[] bytes = value as byte[];
+                            Console.WriteLine("  {0}: {1}", valueName, null != list ? string.Join(", ", list) : null != bytes ? Module1.BytesToHexString(bytes) : value);
                         }
                     }
                 }

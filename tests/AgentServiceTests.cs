@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -10,8 +11,27 @@ using Xunit;
 
 namespace Mivenor.Dp.Tests
 {
+    /// <summary>
+    /// A second array, with its own guid and LUN, on 127.0.0.2.
+    /// </summary>
+    public class SecondArray : ArrayStub
+    {
+        public const string Guid = "600144f0-bbbb-4000-8000-000000000002", Lun = "3c8e22e1-6f40-4d2c-8e3f-1a2b3c4d5e6f";
+
+        public SecondArray() : base("127.0.0.2", State())
+        {
+        }
+
+        static string State()
+        {
+            string state = Path.Combine(Path.GetTempPath(), "mivenor-second-array.json");
+            File.WriteAllText(state, "{\"user\":\"admin\",\"password\":\"array-secret\",\"guid\":\"" + Guid + "\",\"fqdn\":\"127.0.0.2\",\"apiVersions\":[\"v1\",\"v2\"],\"zebiApiVersion\":\"3.0\",\"luns\":[{\"guid\":\"" + Lun + "\",\"pool\":\"pool-b\"}]}");
+            return state;
+        }
+    }
+
     [Collection("array")]
-    public class AgentServiceTests : IDisposable
+    public class AgentServiceTests : IDisposable, IClassFixture<SecondArray>
     {
         const string Lun1 = "113390fc-732b-1369-9b4e-b23b6be4764d", Lun2 = "2a7c11d0-5e3f-4c1b-9d2e-0f1e2d3c4b5a";
         readonly MivenorSnapshotService service = new MivenorSnapshotService();
@@ -28,9 +48,16 @@ namespace Mivenor.Dp.Tests
             Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Mivenor", false);
         }
 
-        static string[] ArraySnapshots(string lun)
+        static string[] ArraySnapshots(string lun, string address = "127.0.0.1", string pool = "pool-a")
         {
-            return new StorageSystemFactory().Create("127.0.0.1", ArrayStub.Guid).ListSnapshots("pool-a/" + lun, "vss_snap_.*");
+            return new StorageSystemFactory().Create(address, null).ListSnapshots(pool + "/" + lun, "vss_snap_.*");
+        }
+
+        static string Post(string operation, string body, NetworkCredential credentials)
+        {
+            WebClient client = new WebClient { Credentials = credentials };
+            client.Headers[HttpRequestHeader.ContentType] = "application/json";
+            return client.UploadString("http://localhost:18743/MivenorDataProtectionAgent/" + operation, body);
         }
 
         [Fact]
@@ -44,11 +71,15 @@ namespace Mivenor.Dp.Tests
             try
             {
                 Assert.Contains("listening at http://localhost:18743/MivenorDataProtectionAgent/", host.StandardOutput.ReadLine());
-                WebClient client = new WebClient { Credentials = new NetworkCredential("Admin", "PASSWORD_PLACEHOLDER") };
-                client.Headers[HttpRequestHeader.ContentType] = "application/json";
-                Assert.Equal("\"TestPost ONE Param hi instance count: 1\"", client.UploadString("http://localhost:18743/MivenorDataProtectionAgent/TestPostOneParam", "\"hi\""));
-                client.Headers[HttpRequestHeader.ContentType] = "application/json";
-                Assert.Equal("[\"v1\",\"v2\"]", client.UploadString("http://localhost:18743/MivenorDataProtectionAgent/v0/ListSupportedAPI", "{}"));
+                NetworkCredential account = new NetworkCredential("Admin", "PASSWORD_PLACEHOLDER");
+                Assert.Equal("\"TestPost ONE Param hi instance count: 1\"", Post("TestPostOneParam", "\"hi\"", account));
+                foreach (NetworkCredential refused in new[] { null, new NetworkCredential("Admin", "wrong") })
+                {
+                    WebException error = Assert.Throws<WebException>(() => Post("v0/ListSupportedAPI", "{}", refused));
+                    Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)error.Response).StatusCode);
+                }
+                Assert.Contains("COMMAND_SUCCEED", Post("v2/ScanHba", "", account));
+                Assert.Equal("[\"v1\",\"v2\"]", Post("v0/ListSupportedAPI", "{}", account));
             }
             finally
             {
@@ -81,6 +112,32 @@ namespace Mivenor.Dp.Tests
             Assert.Contains(response.snapResults[0].snapshotPath, ArraySnapshots(Lun2));
             Assert.Equal("COMMAND_FAILED", response.snapResults[1].exception.code);
             Assert.Null(response.snapResults[1].snapshotPath);
+        }
+
+        [Fact]
+        public void CreateAndDisconnectGoToTheArrayThatHoldsEachLun()
+        {
+            List<StorageSystemSetting> settings = new List<StorageSystemSetting> { new StorageSystemSetting(false, "127.0.0.2", new NetworkCredential(ArrayStub.User, ArrayStub.Password), SecondArray.Guid, "", "v1,v2") };
+            new HostConfiguration().SetStorageSystemSettings(ref settings);
+
+            CreateSnapshotResponse created = service.CreateSnapshot(new CreateSnapshotRequest { lunIds = new[] { Lun1, SecondArray.Lun } });
+            Assert.All(created.snapResults, r => Assert.True(r.exception.IsSuccess(), r.exception.message));
+            Assert.Contains(created.snapResults[0].snapshotPath, ArraySnapshots(Lun1));
+            Assert.Contains(created.snapResults[1].snapshotPath, ArraySnapshots(SecondArray.Lun, "127.0.0.2", "pool-b"));
+
+            SnapshotDatasetResult refused = service.CreateZebiSnapshot(new CreateDatasetSnapshotRequest { requestIds = new[] { new ZebiStorageId(Lun1, ZebiIdType.ZEBI_ID_LUNID, "pool-x/" + Lun1) } }).snapResults[0];
+            Assert.False(refused.exception.IsSuccess());
+            Assert.Null(refused.zfsSnapshotPath);
+            Assert.Null(refused.zfsSnapshotFinalName);
+
+            DisconnectSnapshotResponse disconnected = service.DisconnectVssSnapshot(new DisconnectSnapshotRequest
+            {
+                disconnectTasks = new[] { new DisconnectSnapshotTask { requestId = new ZebiRequestId(SecondArray.Lun, ZebiIdType.ZEBI_ID_LUNID), zfsDatasetPath = "pool-b/" + SecondArray.Lun, autoRecovered = true },
+                    new DisconnectSnapshotTask { requestId = new ZebiRequestId(Lun1, ZebiIdType.ZEBI_ID_LUNID), zfsDatasetPath = "pool-a/" + Lun1, autoRecovered = true } }
+            });
+            Assert.Equal(new[] { created.snapResults[1].snapshotPath, created.snapResults[0].snapshotPath }, disconnected.disconnectResults.Select(r => r.zfsSnapshotPath));
+            Assert.Empty(ArraySnapshots(SecondArray.Lun, "127.0.0.2", "pool-b"));
+            Assert.DoesNotContain(created.snapResults[0].snapshotPath, ArraySnapshots(Lun1));
         }
 
         [Fact]

@@ -58,17 +58,29 @@ namespace Mivenor.Dp.Tests
         public static readonly string Images = Path.Combine(Path.GetTempPath(), "mivenor-update-images");
         readonly Process array;
 
-        public ArrayStub()
+        public ArrayStub() : this("127.0.0.1", null)
+        {
+        }
+
+        /// <summary>
+        /// An array stand-in on the address's port 443 with the state given, or with the update
+        /// images' state.
+        /// </summary>
+        protected ArrayStub(string address, string state)
         {
             string certificates = Path.Combine(Path.GetTempPath(), "mivenor-array-cert");
             Process.Start("bash", string.Format("\"{0}/stubs/array/make-cert.sh\" \"{1}\"", Root, certificates)).WaitForExit();
-            Process.Start("bash", string.Format("\"{0}/stubs/setup/make-image.sh\" \"{1}\"", Root, Images)).WaitForExit();
-            array = Process.Start(new ProcessStartInfo("dotnet", string.Format("\"{0}/bin/array/ArrayStub.dll\" --state \"{2}/state.json\" --urls https://127.0.0.1:443 --cert \"{1}/server.pfx\"", Root, certificates, Images)) { UseShellExecute = false });
+            if (null == state)
+            {
+                Process.Start("bash", string.Format("\"{0}/stubs/setup/make-image.sh\" \"{1}\"", Root, Images)).WaitForExit();
+                state = Path.Combine(Images, "state.json");
+            }
+            array = Process.Start(new ProcessStartInfo("dotnet", string.Format("\"{0}/bin/array/ArrayStub.dll\" --state \"{2}\" --urls https://{3}:443 --cert \"{1}/server.pfx\"", Root, certificates, state, address)) { UseShellExecute = false });
             for (int i = 0; i < 100; i++)
             {
                 try
                 {
-                    new TcpClient("127.0.0.1", 443).Close();
+                    new TcpClient(address, 443).Close();
                     return;
                 }
                 catch (SocketException)

@@ -80,6 +80,16 @@ namespace Mivenor.Dp.Tests
                 }
                 Assert.Contains("COMMAND_SUCCEED", Post("v2/ScanHba", "", account));
                 Assert.Equal("[\"v1\",\"v2\"]", Post("v0/ListSupportedAPI", "{}", account));
+
+                // The account is the service's setting: another one replaces the built-in one.
+                using (RegistryKey agent = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Mivenor\MivenorDataProtectionAgent"))
+                {
+                    agent.SetValue("UserName", "Backup");
+                    agent.SetValue("Password", new EncryptPassword().Encrypt("rotated-1"));
+                }
+                Assert.Equal("[\"v1\",\"v2\"]", Post("v0/ListSupportedAPI", "{}", new NetworkCredential("Backup", "rotated-1")));
+                WebException old = Assert.Throws<WebException>(() => Post("v0/ListSupportedAPI", "{}", account));
+                Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)old.Response).StatusCode);
             }
             finally
             {

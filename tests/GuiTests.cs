@@ -4,8 +4,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Windows.Forms;
 using DraleLin;
+using Mivenor.Dp.Install;
 using Microsoft.Win32;
 using Xunit;
 
@@ -149,6 +151,46 @@ namespace Mivenor.Dp.Tests
             Assert.Equal("v1,v2", added.Version);
             Assert.False(new HostConfiguration().DoesStorageSystemSettingsExist(new[] { "localhost" }));
             Assert.Equal("7.10.0.0", (string)Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Mivenor", "SettingsVersion", null));
+        }
+
+        [Fact]
+        public void UpgradeProgressStopsAtOnceOnCancel()
+        {
+            // An array that takes the connection and never answers keeps the upgrade busy.
+            TcpListener silent = new TcpListener(IPAddress.Parse("127.0.0.9"), 443);
+            silent.Start();
+            try
+            {
+                List<StorageSystemSetting> stored = new List<StorageSystemSetting> { new StorageSystemSetting(false, "127.0.0.9", new NetworkCredential(ArrayStub.User, ArrayStub.Password), "", "", "v1") };
+                new HostConfiguration().SetStorageSystemSettings(ref stored);
+                HostConfigurationUpgradeProgress progress = new HostConfigurationUpgradeProgress(true, HostConfiguration.UPGRADE_ENTRIES);
+                Stopwatch cancel = new Stopwatch();
+                string status = null;
+                Gui.Drive(() =>
+                {
+                    using (UpgradeHostConfigurationProgressDialog dialog = new UpgradeHostConfigurationProgressDialog(new HostConfiguration(), progress))
+                    {
+                        dialog.ShowDialog();
+                    }
+                    status = progress.GetLastStatus().Message;
+                }, ("UpgradeHostConfigurationProgressDialog", form =>
+                {
+                    Button button = (Button)Gui.Get(form, "btnCancelProgress");
+                    while (!button.Enabled)
+                    {
+                        Application.DoEvents();
+                    }
+                    cancel.Start();
+                    button.PerformClick();
+                    cancel.Stop();
+                }));
+                Assert.True(cancel.ElapsedMilliseconds < 5000, "Cancel took " + cancel.ElapsedMilliseconds + " ms");
+                Assert.Equal("Upgrade was canceled.", status);
+            }
+            finally
+            {
+                silent.Stop();
+            }
         }
     }
 }

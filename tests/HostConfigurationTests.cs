@@ -65,6 +65,27 @@ namespace Mivenor.Dp.Tests
         }
 
         [Fact]
+        public void AnAddressWithinAnotherIsSavedAndFoundOnItsOwn()
+        {
+            List<StorageSystemSetting> settings = new List<StorageSystemSetting>();
+            for (int i = 50; i < 60; i++)
+            {
+                settings.Add(Setting("10.0.0." + i, "secret" + i));
+            }
+            Assert.True(config.SetStorageSystemSettings(ref settings));
+            settings = new List<StorageSystemSetting> { Setting("10.0.0.5", "secret5") };
+            Assert.True(config.SetStorageSystemSettings(ref settings));
+            Assert.Equal("secret5", config.MatchStorageSystemAddress("10.0.0.5", HostConfiguration.TVALUE_UNSUPPORTED).Credentials.Password);
+        }
+
+        [Fact]
+        public void TextBeyondAsciiKeepsItsCharacters()
+        {
+            Assert.Equal("[\"Zürich\",\"b\",\"c\",[]]", System.Text.Encoding.UTF8.GetString(new JsonSerializer().SerializeCallBytes("Zürich", "b", "c", new string[0])));
+            Assert.Equal("pässwörd", new NetworkCredential("", Setting("array1.example", "pässwörd").GetPasswordSecure()).Password);
+        }
+
+        [Fact]
         public void AnInvalidAddressIsNotSaved()
         {
             List<StorageSystemSetting> settings = new List<StorageSystemSetting> { Setting("bad name!", "x"), Setting("300.1.2.3", "x") };

@@ -97,6 +97,7 @@ namespace Mivenor.Dp.Tests
             Assert.Contains("Failed to confirm", PowerShell.Run(Snapin, "Remove-TdpStorageSystem 127.0.0.1", "N\n"));
             Assert.Equal(2, Stored().Length);
             Assert.Contains("What if:", PowerShell.Run(Snapin, "Remove-TdpStorageSystem 127.0.0.1 -WhatIf"));
+            Assert.Contains("What if:", PowerShell.Run(Snapin, "Remove-TdpStorageSystem 127.0.0.1 -Force -WhatIf"));
             Assert.Equal(2, Stored().Length);
 
             Assert.Equal(1, Count(PowerShell.Run(Snapin, "Remove-TdpStorageSystem 127.0.0.1 -PassThru", "Y\n")));
@@ -110,6 +111,8 @@ namespace Mivenor.Dp.Tests
             Assert.Contains("ArrayGuid            : " + ArrayStub.Guid, PowerShell.Run(DpsSnapin, "Add-IdpsStorageSystem 127.0.0.1 -Username admin -Password array-secret", "Y\n"));
             Assert.Equal(1, Count(PowerShell.Run(DpsSnapin, "Get-IdpsStorageSystem 127.0.0.1")));
             Assert.Equal(1, Count(PowerShell.Run(DpsSnapin, "Get-TdpStorageSystem")));
+            Assert.Contains("What if:", PowerShell.Run(DpsSnapin, "Remove-IdpsStorageSystem 127.0.0.1 -Force -WhatIf"));
+            Assert.Single(Stored());
             Assert.Equal(1, Count(PowerShell.Run(DpsSnapin, "Remove-IdpsStorageSystem 127.0.0.1 -Force -PassThru")));
             Assert.Empty(Stored());
         }

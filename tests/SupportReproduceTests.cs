@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using DraleLin;
@@ -141,6 +142,35 @@ namespace Mivenor.Dp.Tests
                 context = new SupportOpContext { compressedFileName = bad };
                 Assert.False(SupportConfig.ParseCompressedFile(ref context, ref stamp));
             }
+        }
+
+        [Fact]
+        public void ScriptsTellFailuresWithoutRedirectingThemAndKeepTheirLastLines()
+        {
+            string folder = Path.Combine(product.Root, "scripts-run");
+            Directory.CreateDirectory(folder);
+            string captured = Path.Combine(folder, "captured.txt");
+            List<BatchScriptAction> actions = new List<BatchScriptAction> { new BatchScriptAction(string.Format("nosuchtool > \"{0}\"", captured)) };
+            for (int i = 0; i < 100; i++)
+            {
+                actions.Add(new BatchScriptAction("echo line " + i, ""));
+            }
+            BatchScriptAction script = new BatchScriptAction();
+            script.WriteScript(Path.Combine(folder, "run.cmd"), actions);
+            ISupportProgress progress = new SupportProgressConsole();
+            string output = ProgramRunner.Console("", () => Assert.False(script.RunScript(ref progress, new CaptureTicketState())));
+            Assert.Contains("detected error 9009 on :nosuchtool > \"" + captured, output);
+            Assert.Equal("", File.ReadAllText(captured));
+            Assert.Contains("line 99", output);
+
+            // A launcher run again after a failed launch reports the new run alone.
+            File.WriteAllText(Path.Combine(folder, "ok.cmd"), "echo ok\r\n");
+            CommandLauncher launcher = new CommandLauncher();
+            ProgramRunner.Console("\n", () =>
+            {
+                Assert.False(launcher.RunBatch(ref progress, Path.Combine(folder, "missing", "ok.cmd"), "missing"));
+                Assert.True(launcher.RunBatch(ref progress, Path.Combine(folder, "ok.cmd"), "ok"));
+            });
         }
 
         [Fact]

@@ -71,18 +71,39 @@ namespace Mivenor.Dp.Tests
             }
             Assert.Equal(string.Format("/S /verbose{0}setup.log /f1{0}upgrade.iss", install), File.ReadAllText(arguments).Trim());
             Assert.Contains("\"PID\"", File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"), "LocalMachine/software/mivenor/mivenordataprotectionagent/values.xml")));
+
+            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Mivenor\MivenorDataProtectionAgent");
+            Assert.Contains("Failed to start the update.", PowerShell.RunProcess(Snapin, "Install-TdpsUpdate", "y\n\n", @"SOFTWARE\Mivenor\StorageSystems\127.0.0.1", Uninstall));
         }
 
         [Fact]
-        public void InstallStopsOnAnotherSignerOrANo()
+        public void InstallStopsOnWhatIfANoAChangedImageOrAnotherSigner()
         {
+            Assert.Contains("What if: Performing the operation \"Install the update\" on target \"7.11.0.0\"", PowerShell.RunProcess(Snapin, "Install-TdpsUpdate -WhatIf", "y\n\n", @"SOFTWARE\Mivenor\StorageSystems\127.0.0.1", Uninstall));
             Assert.Contains("Exiting...", PowerShell.Run("Dps.Client.Powershell.Snapin.dll", "Install-IdpsUpdate", "n\n"));
             Assert.False(File.Exists(install + "MivenorDataProtectionSetupx64.exe"));
+
+            // An image whose content changed after it was signed keeps its signer's certificate.
+            string image = Path.Combine(ArrayStub.Images, "images/x64/MivenorDataProtectionSetupx64.exe");
+            byte[] signed = File.ReadAllBytes(image);
+            byte[] changed = (byte[])signed.Clone();
+            changed[1024] ^= 1;
+            File.WriteAllBytes(image, changed);
+            try
+            {
+                Assert.Contains("Verification failed.", PowerShell.RunProcess(Snapin, "Install-TdpsUpdate", "y\n\n", @"SOFTWARE\Mivenor\StorageSystems\127.0.0.1", Uninstall));
+            }
+            finally
+            {
+                File.WriteAllBytes(image, signed);
+            }
 
             File.Copy(Path.Combine(ArrayStub.Images, "Other.pfx"), install + "Scripts/TdpaService.pfx", true);
             string output = PowerShell.Run(Snapin, "Install-TdpsUpdate", "y\n\n");
             Assert.Contains("Verification failed.", output);
             Assert.False(File.Exists(install + "setup-arguments.txt"));
+            // The download trusted only a certificate the machine trusts.
+            Assert.False(ServicePointManager.ServerCertificateValidationCallback(null, null, null, System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors));
         }
 
         [Fact]
@@ -112,6 +133,7 @@ namespace Mivenor.Dp.Tests
             Assert.False(current.IsNewerTdpsVersion(offered("7.9.9.9", "v2")));
             Assert.True(current.IsNewerOrEqualWebApi(offered("7.11.0.0", "v2")));
             Assert.False(new TdpsUpdateVersion(new List<string> { "v2" }, "7.10.0.0").IsNewerOrEqualWebApi(offered("7.11.0.0", "v1")));
+            Assert.False(new TdpsUpdateVersion(new List<string> { "v1", "v2" }, "7.10.0.0").IsNewerOrEqualWebApi(offered("7.11.0.0", "v1")));
             string message;
             Assert.False(offered("seven", "v1").IsValid(out message));
             Assert.Equal(12, TdpsUpdateVersion.ConvertWebApi("v12"));

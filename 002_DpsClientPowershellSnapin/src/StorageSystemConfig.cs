@@ -154,9 +154,9 @@ namespace Dps.Client.Powershell.Snapin
             // of them.
             foreach (StorageSystemSetting sysSetting in settings)
             {
-                // With Force, ShouldProcess is never called, so WhatIf and Confirm have no effect
-                // on this cmdlet.
-                if (Force)
+                // With Force, ShouldProcess is called only under WhatIf, so Force skips the
+                // confirmation but not the dry run.
+                if (Force && !MyInvocation.BoundParameters.ContainsKey("WhatIf"))
                 {
                     WriteVerbose("No setting confirmation will be done because the force switch is true");
                 }

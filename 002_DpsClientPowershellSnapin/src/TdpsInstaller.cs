@@ -133,7 +133,7 @@ namespace Dps.Client.Powershell.Snapin
                     WriteObject("The update may also need the host to restart for the new updates to take effect.\n");
 
                     int response = 0;
-                    if (!PromptUser(ref response, 
+                    if (!ShouldProcess(strNewVersion, "Install the update") || !PromptUser(ref response, 
                         "Do you want to continue? (y/n) : ", "y"))
                     {
                         WriteObject("Exiting...\n");

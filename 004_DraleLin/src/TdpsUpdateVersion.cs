@@ -23,6 +23,7 @@ namespace DraleLin
             version.version = tdpsVersionIn;
             version.apiversion = webApiVersionsIn[0]; 
             Initialize(version, "127.0.0.1");
+            webApiVersions = new List<string>(webApiVersionsIn);
         }
 
         private void Initialize(TDPSInstallableVersion versionIn, string storageSystemAddressIn)

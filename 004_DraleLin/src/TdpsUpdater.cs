@@ -7,6 +7,8 @@ using System.Net;
 using System.Net.Security;
 using System.Reflection; 
 using System.Text.RegularExpressions;
+using System.Security.Cryptography;
+using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using System.Management;
 using System.Management.Automation;
@@ -127,6 +129,7 @@ namespace DraleLin
                 }
 
                 path = (string)keyOut.GetValue("InstallLocation");
+                keyOut.Close();
 
                 return path;
             }
@@ -235,9 +238,10 @@ namespace DraleLin
         {
             try
             {
-                // Override automatic validation of SSL server certificates.
+                // A server certificate is accepted only when the framework reports no policy
+                // errors, so an untrusted chain or a name mismatch fails the download.
                 ServicePointManager.ServerCertificateValidationCallback =
-                new System.Net.Security.RemoteCertificateValidationCallback(delegate { return true; });
+                new System.Net.Security.RemoteCertificateValidationCallback(delegate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors) { return SslPolicyErrors.None == errors; });
             }
             catch (Exception ex)
             {
@@ -308,7 +312,7 @@ namespace DraleLin
             {
                 X509Certificate cert = X509Certificate.CreateFromSignedFile(m_strLocalImagePath + m_strBinaryName);
                 X509Certificate2 pfxCert = new X509Certificate2(m_strLocalImagePath + @"Scripts\TdpaService.pfx", "<pfx-password>");
-                if (!pfxCert.Equals(cert))
+                if (!pfxCert.Equals(cert) || !IsSignedContentIntact(m_strLocalImagePath + m_strBinaryName))
                 {
                     m_tdpsCmdlet.WriteWarning("Could not verify the digital signature of the update image");
                     result = -1;
@@ -321,6 +325,34 @@ namespace DraleLin
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// The signer's signature over the signed content holds, and the digest that content
+        /// carries is the image's own hash: the whole file but its checksum, its certificate table
+        /// entry and the certificate table. A bad signature throws.
+        /// </summary>
+        private static bool IsSignedContentIntact(string imagePath)
+        {
+            byte[] image = File.ReadAllBytes(imagePath);
+            int optionalHeader = BitConverter.ToInt32(image, 0x3C) + 24;
+            int checksum = optionalHeader + 64;
+            int certificateEntry = optionalHeader + (0x20b == BitConverter.ToUInt16(image, optionalHeader) ? 112 : 96) + 4 * 8;
+            int certificateTable = BitConverter.ToInt32(image, certificateEntry);
+            int certificateTableEnd = certificateTable + BitConverter.ToInt32(image, certificateEntry + 4);
+
+            SignedCms signature = new SignedCms();
+            signature.Decode(image.Skip(certificateTable + 8).Take(BitConverter.ToInt32(image, certificateTable) - 8).ToArray());
+            signature.CheckSignature(true);
+            using (HashAlgorithm hash = HashAlgorithm.Create(signature.SignerInfos[0].DigestAlgorithm.FriendlyName))
+            {
+                hash.TransformBlock(image, 0, checksum, null, 0);
+                hash.TransformBlock(image, checksum + 4, certificateEntry - checksum - 4, null, 0);
+                hash.TransformBlock(image, certificateEntry + 8, certificateTable - certificateEntry - 8, null, 0);
+                hash.TransformFinalBlock(image, certificateTableEnd, image.Length - certificateTableEnd);
+                byte[] content = signature.ContentInfo.Content;
+                return content.Skip(content.Length - hash.Hash.Length).SequenceEqual(hash.Hash);
+            }
         }
         #endregion
 
@@ -358,6 +390,7 @@ namespace DraleLin
             catch (Exception ex)
             {
                 m_tdpsCmdlet.WriteWarning(ex.ToString());
+                result = -1;
             }
 
             return result;

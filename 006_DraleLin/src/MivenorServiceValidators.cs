@@ -76,14 +76,15 @@ namespace DraleLin
 			if ( string.IsNullOrEmpty( userName ) | string.IsNullOrEmpty( password ) )
 				throw new ArgumentNullException();
 
-			// The user name is compared without regard to case; the password comparison below is
-			// case-sensitive.
-			if ( string.Compare( userName, "Admin", true ) != 0 )
+			// The account is the service's setting. The user name is compared without regard to
+			// case; the password comparison below is case-sensitive.
+			System.Net.NetworkCredential account = new HostConfiguration().GetServiceCredentials( HostConfiguration.REGKEY_TS_TDPA );
+			if ( string.Compare( userName, account.UserName, true ) != 0 )
 			{
 				throw new FaultException( "Unknown Username passed for service request" );
 			}
 
-			if ( string.Compare( password, "PASSWORD_PLACEHOLDER", false ) != 0 )
+			if ( string.Compare( password, account.Password, false ) != 0 )
 			{
 				throw new FaultException( "Unknown Incorrect password for service request" );
 			}

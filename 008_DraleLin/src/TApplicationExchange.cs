@@ -331,9 +331,9 @@ namespace DraleLin
         public unsafe int GetCluster(bool* pIsClustered, bool* pIsSharedCluster)
         {
             // Reports through the pointers whether exchangeServerName is clustered and whether its
-            // storage is shared; both start false. Returns 0 only for a non-clustered server and 1
-            // on every other path, including caught errors, which leave the pointers as set so
-            // far.
+            // storage is shared; both start false. Returns 0 for a non-clustered server, 1 for a
+            // clustered one, and the fixed failure code for caught errors, which leave the
+            // pointers as set so far.
             String query = null;
             String error;
             PSPropertyInfo processState;
@@ -342,7 +342,7 @@ namespace DraleLin
             String message;
             Collection<PSObject> results = null;
 
-            int local = 0;
+            int local = 1;
             try
             {
                 *pIsSharedCluster = false;
@@ -389,8 +389,9 @@ namespace DraleLin
             {
                 exception = except;
                 message = String.Format("Failed to get the exchange server cluster information, error:{0}", exception.Message);
+                local = unchecked((int)(-2147286787L));
             }
-		    return 1;
+		    return local;
         }
 
         /// <summary>

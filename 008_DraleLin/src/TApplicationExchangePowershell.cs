@@ -77,8 +77,9 @@ namespace DraleLin
 
             bool success = false; 
             PSSnapInException pPsException = null;
-            // An existing invoker means setup already ran, so it is reused as is.
-            if (null != this.invoker)
+            // A completed setup is reused as is. The invoker a failed setup's version query left
+            // behind does not count.
+            if (IsInitialized(this))
             {
                 return true;
             }
@@ -123,7 +124,12 @@ namespace DraleLin
                         // Finished with the initial configuration, so open the Runspace.
                         iPowershellRunspace.Open();
 
-                        // Create an invoker so that we can issue commands easily.
+                        // Create an invoker so that we can issue commands easily, in place of the
+                        // one the version query made on its own runspace.
+                        if (null != invoker)
+                        {
+                            invoker.Dispose();
+                        }
                         invoker = new RunspaceInvoke(runSpace);
                     }
                 }

@@ -174,6 +174,11 @@ namespace DraleLin
                 runSpace = null;
             }
 
+            // An invoker RunCmdLine made owns a runspace of its own.
+            if (null != invoker)
+            {
+                invoker.Dispose();
+            }
             runSpaceConfig = null;
             runSpace = null;
             invoker = null;

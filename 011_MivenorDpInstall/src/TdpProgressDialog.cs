@@ -45,15 +45,16 @@ namespace Mivenor.Dp.Install
             workerConfigurationProgress.CancelAsync();
             WaitHandle[] waitEvents  = new WaitHandle[1];
             waitEvents[0]            = ProgressDone;
-            // Blocks the UI thread for at most 10000 ms waiting for ProgressDone; the return value
-            // is ignored, so the handler returns after the timeout whether or not the work has
-            // stopped.
+            // Blocks the UI thread until the work has stopped, at most 10000 ms; the return value
+            // is ignored, so the handler returns after the timeout whether or not it has.
             WaitHandle.WaitAll(waitEvents, 10000);
         }
 
         private void Progress_Load(object sender, EventArgs e)
         {
-            // DoWork handlers must be added before the form loads.
+            // DoWork handlers must be added before the form loads. The last handler signals the
+            // end of the work from the worker's thread, since a cancel waits on the UI thread.
+            workerConfigurationProgress.DoWork += delegate { ProgressDone.Set(); };
             workerConfigurationProgress.RunWorkerAsync();
             }
 

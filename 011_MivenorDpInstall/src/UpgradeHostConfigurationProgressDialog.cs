@@ -36,8 +36,8 @@ namespace Mivenor.Dp.Install
                 this.HostConfig.UpgradeConfiguration(progress);
 
                 int i = 0;
-                // Polls until all work is done, with at most 100 passes, each adding a 500 ms
-                // sleep. Reaching the cap is treated as a timeout below.
+                // Polls until all work is done, the user cancels, or at most 100 passes, each
+                // adding a 500 ms sleep. Reaching the cap is treated as a timeout below.
                 while (!this.Progress.WaitForAllDone(800, false))
                 {
                     i++;
@@ -53,12 +53,13 @@ namespace Mivenor.Dp.Install
                     {
                         e.Cancel = true;
                         this.HandleCancelEvent();
+                        break;
                     }
                 } // while
 
-                // Checks run in this order, so zero errors reports success even after a cancel or
-                // the pass cap.
-                if (this.Progress.GetErrors() == 0)
+                // Zero errors reports success only when the work finished without a cancel or
+                // reaching the pass cap.
+                if (this.Progress.GetErrors() == 0 && !e.Cancel && i < 100)
                 {
                     this.Progress.SetLastStatus(new Exception("Successfully upgraded the Data Protection Services connection configuration."));
                 }

@@ -9,8 +9,8 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
 {
     /// <summary>
     /// Install-TdpsUpdate checks for a service update, asks for confirmation, downloads and
-    /// verifies the image, and starts it in the background. ShouldProcess is declared but never
-    /// called, so -WhatIf does not stop any step.
+    /// verifies the image, and starts it in the background. Under -WhatIf it stops after the
+    /// check.
     /// </summary>
     [Cmdlet(VerbsLifecycle.Install, "TdpsUpdate",
         DefaultParameterSetName = "ByName",
@@ -148,9 +148,9 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
                     WriteObject("The update may also need the host to restart for the new updates to take effect.\n");
 
                     int response = 0;
-                    // Any reply not starting with y or Y, including an empty one, cancels before
-                    // anything is downloaded.
-                    if (!PromptUser(ref response, "Do you want to continue? (y/n) : ", "y"))
+                    // A -WhatIf run, or any reply not starting with y or Y, including an empty
+                    // one, cancels before anything is downloaded.
+                    if (!ShouldProcess(retStr, "Install the update") || !PromptUser(ref response, "Do you want to continue? (y/n) : ", "y"))
                     {
                         WriteObject("Exiting...\n");
                         return;     // stop

@@ -132,8 +132,8 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
             
             foreach (StorageSystemSetting settingIn in settings)
             {
-                // -Force skips the prompt for every entry.
-                if ( this.Force) 
+                // -Force skips the prompt for every entry, but not a -WhatIf dry run.
+                if ( this.Force && !this.MyInvocation.BoundParameters.ContainsKey("WhatIf")) 
                 {
                     this.WriteVerbose("No setting confirmation will be done because the force switch is true");
                     continue;

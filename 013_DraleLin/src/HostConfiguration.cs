@@ -179,10 +179,9 @@ namespace DraleLin
                                 if (Module1.MatchesStorageSystemAddress(settings[iSetting].StorageSystemName, eSetting))
                                 {
                                     // The old subkey is deleted before the new values are written,
-                                    // so values the new setting lacks do not linger.
-                                    // throwOnMissingSubKey is true, so a missing key becomes this
-                                    // item's failure.
-                                    systemMachines.DeleteSubKey(settings[iSetting].StorageSystemName, true);
+                                    // so values the new setting lacks do not linger. A match under
+                                    // another name, or a failed entry, leaves no key to delete.
+                                    systemMachines.DeleteSubKey(settings[iSetting].StorageSystemName, false);
                                     break;
                                 }
                             }
@@ -822,8 +821,9 @@ namespace DraleLin
                 throw new Exception (string.Format("Failed to find the storage array login credentials in the host configuration for the storage system:'{0}{1}', please re-run configuration or setup. ", stroageSystemAddressIn, arrayGuidIn), aSetting.m_exception);
             }
 
-            // Reached only when no entry failed. The first entry is returned.
-            return aSystems[0];
+            // Reached only when no entry failed. The entry named by the address is returned, else
+            // the first one.
+            return aSystems.Find(s => 0 == string.Compare(s.StorageSystemName, stroageSystemAddressIn, true)) ?? aSystems[0];
         }
 
         /// <summary>
@@ -868,6 +868,21 @@ namespace DraleLin
             }
 
             return intPort;
+        }
+
+        /// <summary>
+        /// The account that signs in to the service: the UserName and Password values of the
+        /// service's key, the password encrypted as every stored password is. A missing value
+        /// reads as the built-in account, Admin and PASSWORD_PLACEHOLDER.
+        /// </summary>
+        public NetworkCredential GetServiceCredentials(string serviceName)
+        {
+            using (RegistryKey registryKeySettings = Registry.LocalMachine.OpenSubKey(REGKEY_TS_SOFTWARE + serviceName))
+            {
+                string userName = null == registryKeySettings ? null : (string)registryKeySettings.GetValue(REGKEY_TS_USERNAME);
+                string password = null == registryKeySettings ? null : (string)registryKeySettings.GetValue(REGKEY_TS_PASSWORD);
+                return new NetworkCredential(userName ?? "Admin", null == password ? "PASSWORD_PLACEHOLDER" : new EncryptPassword().Decrypt20(password));
+            }
         }
 
         // Upgrade Functions

@@ -15,7 +15,11 @@ namespace DraleLin
     /// </summary>
     partial class JsonSerializer
 	{
-        private   ASCIIEncoding                     m_ascii;
+        /// <summary>
+        /// UTF-8, JSON's encoding: ASCII text gives the same bytes, and other characters reach
+        /// the storage system as they are.
+        /// </summary>
+        private   Encoding                          m_ascii;
         private   JavaScriptSerializer              m_msftSerializer;
 
         /// <summary>
@@ -28,7 +32,7 @@ namespace DraleLin
             {
                 throw new Exception( "Failed to allocate JSON script serializer");
             }
-            m_ascii = new ASCIIEncoding();
+            m_ascii = new UTF8Encoding(false);
             if (null == m_ascii)
             {
                 throw new Exception("Failed to allocate JSON ascii serializer");
@@ -223,8 +227,6 @@ namespace DraleLin
             serializedObject += "," + paramArray;
             serializedObject += "]";
 
-            // ASCII encoding turns characters above 127 into '?', so the payload is exact only for
-            // ASCII text.
             return m_ascii.GetBytes(serializedObject.ToString());
         }
 

@@ -481,7 +481,7 @@ namespace DraleLin
         protected ZebiResult HttpPostLocal(String url, Byte[] paramBytes)
         {
             // Bypasses OpenConnection, so the cached setting is neither read nor replaced.
-            StorageSystemSetting setting = new StorageSystemSetting(false, "localhost ", new System.Net.NetworkCredential("Admin", "PASSWORD_PLACEHOLDER"), string.Empty, string.Empty, "v2");
+            StorageSystemSetting setting = new StorageSystemSetting(false, "localhost ", new HostConfiguration().GetServiceCredentials(HostConfiguration.REGKEY_TS_TDPA), string.Empty, string.Empty, "v2");
             return HttpPost(url, paramBytes, setting);
         }
 

@@ -205,12 +205,9 @@ namespace DraleLin
 
             string password = this.Credentials.Password;
 
-            // Each character is cut to its low byte and sign-extended. For example 'A' (65) stays
-            // 65, but 0xE9 becomes -23 and then 0xFFE9.
             for (int ix = 0; ix < password.Length; ++ix)
             {
-                sbyte byCharFromValue = (sbyte)password[ix];
-                passwordSecure.AppendChar((char)byCharFromValue);
+                passwordSecure.AppendChar(password[ix]);
             }
             return passwordSecure;
         }

@@ -61,7 +61,7 @@ namespace DraleLin
             //
             // info about io-path:
             //
-            stateCaptures.Add(new BatchScriptAction(string.Format("mpclaim -v {0}_{1}_mpioCfg.txt", paths.basePath, opContext.timeTag)));
+            stateCaptures.Add(new BatchScriptAction(string.Format("mpclaim -v \"{0}_{1}_mpioCfg.txt\"", paths.basePath, opContext.timeTag)));
             stateCaptures.Add(new BatchScriptAction("mpclaim -e"));
             stateCaptures.Add(new BatchScriptAction("mpclaim -h"));
         
@@ -73,8 +73,7 @@ namespace DraleLin
             
         public bool CaptureState(ref SupportOpContext opContext)
         {            
-            script.RunScript(ref opContext.progress, this);
-            return(true); // success
+            return script.RunScript(ref opContext.progress, this);
         }            
         
         BatchScriptAction script = new BatchScriptAction();

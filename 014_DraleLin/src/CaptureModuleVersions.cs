@@ -74,9 +74,7 @@ namespace DraleLin
             
         public bool CaptureState(ref SupportOpContext opContext)
         {
-            script.RunScript(ref opContext.progress, this);
-            
-            return(true); // success
+            return script.RunScript(ref opContext.progress, this);
         }            
         
         //-----

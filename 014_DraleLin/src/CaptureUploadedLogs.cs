@@ -233,8 +233,8 @@ namespace DraleLin
                 byte[] buffer = new byte[1024];
                 int bytesSent;
                 long contentLen = fs.Length;
-                // The threshold is one tenth of the file size. Because it is set to 0 after the
-                // first crossing, every later 1 KB block steps the progress bar.
+                // The threshold is one tenth of the file size, and moves on by a tenth at each
+                // crossing, so the progress bar steps ten times.
                 long fileDataSent = contentLen / 10;
                 long fileDataNow = 0;
 
@@ -245,7 +245,7 @@ namespace DraleLin
                     }
                     fileDataNow += bytesSent;
                     if (fileDataNow > fileDataSent) {
-                        fileDataSent = 0;
+                        fileDataSent += contentLen / 10;
                         progress.StepProgressBar(1);
                     }
                     requestStream.Write(buffer, 0, bytesSent);

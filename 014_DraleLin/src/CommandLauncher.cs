@@ -3,6 +3,7 @@ using System.Text;
 using System.Threading;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 namespace DraleLin
 {
@@ -121,9 +122,10 @@ namespace DraleLin
         }
 
         /// <summary>
-        /// Called from the output and error event threads. A write failure closes the file, so
-        /// later lines are dropped from it but still buffered in memory.
+        /// Called from the output and error event threads, one at a time. A write failure closes
+        /// the file, so later lines are dropped from it but still buffered in memory.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void PersistResultLineAsync( string resultLine )
         {
 
@@ -146,8 +148,10 @@ namespace DraleLin
         }
 
         /// <summary>
-        /// Safe to call repeatedly. The writer field is always nulled, even when Close throws.
+        /// Safe to call repeatedly, and never while an event thread writes. The writer field is
+        /// always nulled, even when Close throws.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void PersistResultAsyncClose()
         {
             try
@@ -173,10 +177,13 @@ namespace DraleLin
             try
             {
                 this.progress = progressMod;
-                // Fresh buffers per run, so results never mix between scripts launched by the same
-                // instance.
+                // Fresh buffers and results per run, so results never mix between scripts
+                // launched by the same instance.
                 cmdOutput = new StringBuilder( string.Empty );
                 cmdErrors = new StringBuilder( string.Empty );
+                exitCode = 0;
+                ranOk = false;
+                exLast = null;
 
                 process = new Process();
                 // A batch file runs through the command interpreter, as Windows runs it.
@@ -221,7 +228,7 @@ namespace DraleLin
                 do
                 {
                     Thread.Sleep(200);
-                    processExited = process.WaitForExit(maxTimeStep.Milliseconds);
+                    processExited = process.WaitForExit((int)maxTimeStep.TotalMilliseconds);
                     // Breaking out leaves ts below maxTime, which is what marks the run as
                     // completed below.
                     if ( processExited && process.HasExited ) { break; }
@@ -243,10 +250,12 @@ namespace DraleLin
                 if ( ts < maxTime ) { this.ranOk = true; }
                 else
                 {
-                    // On timeout the process is not killed here. It is only closed and the
+                    // On timeout the process is killed, so its exit code can be read, and the
                     // launcher moves on.
                     this.exLast = new System.TimeoutException( "Ran command longer then the maximum time allowed, skipping to " +
                         "next data collection command" );
+                    process.Kill();
+                    process.WaitForExit((int)maxTimeStep.TotalMilliseconds);
                 }
 
                 //---------------------------------------------------------------
@@ -256,8 +265,8 @@ namespace DraleLin
                 // beware of exceptions during close.
                 try
                 {
-                    // wait for the last events
-                    if ( processExited ) process.WaitForExit( maxTimeStep.Milliseconds );
+                    // wait for the last events: only the wait without a timeout waits for them
+                    if ( processExited ) process.WaitForExit();
 
                     // Turn off  event watching
                     process.CancelErrorRead();

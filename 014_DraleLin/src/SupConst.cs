@@ -65,7 +65,7 @@ namespace DraleLin
         public const string kRegKey_TdpaServiceLog = @"SYSTEM\CurrentControlSet\Services\MivenorDataProtectionAgent\Parameters\Log";
         public const string kRegKey_ThwpServiceLog = @"SYSTEM\CurrentControlSet\Services\MivenorVssHwProvider\Parameters\Log";
         public const string kRegKey_TdpaSupport = @"SYSTEM\CurrentControlSet\Services\MivenorDataProtectionAgent\Parameters\Support";
-        public const string kRegKey_ThwpSupport = @"SYSTEM\CurrentControlSet\Services\MivenorDataProtectionAgent\Parameters\Support";
+        public const string kRegKey_ThwpSupport = @"SYSTEM\CurrentControlSet\Services\MivenorVssHwProvider\Parameters\Support";
 
         // Registry values
         public const string kRegValue_TdpsLog_Dir = "directory";

@@ -224,9 +224,10 @@ namespace DraleLin
             switch(errorAction)
             {
                 case ScriptErrorHandling.ErrAction_Continue:
-                    // Reports the failing command, then VERIFY clears ERRORLEVEL so the next
-                    // command's check is not tripped by this one.
-                    temp = string.Format("if ERRORLEVEL 1 echo detected error %ERRORLEVEL% on :{0}", scriptAction);
+                    // Reports the failing command, its redirections and separators escaped so the
+                    // echo only prints them, then VERIFY clears ERRORLEVEL so the next command's
+                    // check is not tripped by this one.
+                    temp = string.Format("if ERRORLEVEL 1 echo detected error %ERRORLEVEL% on :{0}", scriptAction.Replace("^", "^^").Replace("&", "^&").Replace("|", "^|").Replace("<", "^<").Replace(">", "^>"));
                     scriptedLines.Add(temp);
                     temp = "VERIFY > NUL";
                     scriptedLines.Add(temp);

@@ -27,8 +27,8 @@ python3 - "$root/stubs/array/state.json" <<'PY'
 import json, sys
 state = json.load(open(sys.argv[1]))
 state['images'] = [
-    {'architecture': 'x64', 'version': '7.11.0.0', 'apiVersion': 'v1', 'path': '/updates/x64/MivenorDataProtectionSetupx64.exe', 'folder': 'images/x64'},
-    {'architecture': 'x86', 'version': '7.9.0.0', 'apiVersion': 'v1', 'path': '/updates/x86/MivenorDataProtectionSetupx86.exe', 'folder': 'images/x86'},
+    {'architecture': 'x64', 'version': '7.11.0.0', 'apiVersion': 'v2', 'path': '/updates/x64/MivenorDataProtectionSetupx64.exe', 'folder': 'images/x64'},
+    {'architecture': 'x86', 'version': '7.9.0.0', 'apiVersion': 'v2', 'path': '/updates/x86/MivenorDataProtectionSetupx86.exe', 'folder': 'images/x86'},
 ]
 json.dump(state, open('state.json', 'w'), indent=2)
 PY

@@ -340,6 +340,11 @@ namespace System.Management.Automation
         /// <summary>
         /// Without a command runtime every operation goes ahead.
         /// </summary>
+        public bool ShouldProcess(string target, string action)
+        {
+            return null == CommandRuntime || CommandRuntime.ShouldProcess(target, action);
+        }
+
         public bool ShouldProcess(string verboseDescription, string verboseWarning, string caption, out ShouldProcessReason shouldProcessReason)
         {
             shouldProcessReason = ShouldProcessReason.None;

@@ -125,7 +125,7 @@ namespace DraleLin
                         case '?':
                         case 'H':
                             ShowUsage();
-                            // none makes Main skip every operation, so "-?" only prints help.
+                            // opHelp makes Main skip every operation, so "-?" only prints help.
                             this.operation = SupportOp.opHelp;
                             break;
 

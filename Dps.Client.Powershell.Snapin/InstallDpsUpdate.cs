@@ -19,7 +19,7 @@ namespace Dps.Client.Powershell.Snapin
             }
             finally
             {
-                InitalizeDefaultPropertyValues();
+                InitializeDefaultPropertyValues();
 
                 WriteDebug(String.Format("{0} - Process record end", MyCmdletName));
             }
@@ -193,7 +193,7 @@ namespace Dps.Client.Powershell.Snapin
             }
         }
         
-        private void InitalizeDefaultPropertyValues()
+        private void InitializeDefaultPropertyValues()
         {
             
         }

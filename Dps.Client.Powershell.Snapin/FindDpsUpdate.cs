@@ -7,7 +7,7 @@ namespace Dps.Client.Powershell.Snapin
     /// <summary>
     /// Checks whether an update for the Data Protection Services is available.
     /// </summary>
-    [System.Management.Automation.Cmdlet(System.Management.Automation.VerbsCommon.Find, "IdpsUpdate", DefaultParameterSetName = "ByName", SupportsShouldProcess = false, ConfirmImpact = ConfirmImpact.None)]
+    [Cmdlet(VerbsCommon.Find, "IdpsUpdate", DefaultParameterSetName = "ByName", SupportsShouldProcess = false, ConfirmImpact = ConfirmImpact.None)]
     public class FindDpsUpdate : TDataProtectionCmdlet
     {
         protected override void ProcessRecord()
@@ -20,7 +20,7 @@ namespace Dps.Client.Powershell.Snapin
             }
             finally
             {
-                InitalizeDefaultPropertyValues();
+                InitializeDefaultPropertyValues();
                 WriteDebug(string.Format("{0} - Process record end", MyCmdletName));
             }
         }
@@ -90,9 +90,9 @@ namespace Dps.Client.Powershell.Snapin
 
         }
         /// <summary>
-        /// InitalizeDefaultPropertyValues - After each process record, set all public properties to default values.       
+        /// InitializeDefaultPropertyValues - After each process record, set all public properties to default values.       
         /// </summary>
-        private void InitalizeDefaultPropertyValues()
+        private void InitializeDefaultPropertyValues()
         {
         }
     }

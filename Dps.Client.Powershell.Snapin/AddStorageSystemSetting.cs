@@ -9,7 +9,7 @@ namespace Dps.Client.Powershell.Snapin
     /// <summary>
     /// Adds the connection settings of a storage system to the host configuration.
     /// </summary>
-    [System.Management.Automation.Cmdlet(System.Management.Automation.VerbsCommon.Add, "IdpsStorageSystem", DefaultParameterSetName = PARAMSET_BYCREDENTIALS, SupportsShouldProcess = true, ConfirmImpact = ConfirmImpact.High)]
+    [Cmdlet(VerbsCommon.Add, "IdpsStorageSystem", DefaultParameterSetName = PARAMSET_BYCREDENTIALS, SupportsShouldProcess = true, ConfirmImpact = ConfirmImpact.High)]
     public class AddDpsStorageSystem : TDataProtectionCmdlet
     {
         /// <summary>
@@ -120,7 +120,7 @@ namespace Dps.Client.Powershell.Snapin
             }
             finally
             {
-                InitalizeDefaultPropertyValues();
+                InitializeDefaultPropertyValues();
                 WriteDebug(string.Format("{0} - Process record end", MyCmdletName));
             }
         }
@@ -295,13 +295,13 @@ namespace Dps.Client.Powershell.Snapin
                         queryMessage = String.Format("The settings for the storage system '{0}' already exist would like to overwrite them?", setting.StorageSystemDescription);
                     }
 
-                    ShouldProcessReason ShouldProcessReason = ShouldProcessReason.None;
+                    ShouldProcessReason shouldProcessReason = ShouldProcessReason.None;
 
                     // ConfirmImpact.High makes this prompt by default. Declining records an error.
                     // -WhatIf only stops the save, with no error.
-                    if (!ShouldProcess(confirmationMessage, queryMessage, MyCmdletName, out ShouldProcessReason))
+                    if (!ShouldProcess(confirmationMessage, queryMessage, MyCmdletName, out shouldProcessReason))
                     {
-                        if (ShouldProcessReason != ShouldProcessReason.WhatIf)
+                        if (shouldProcessReason != ShouldProcessReason.WhatIf)
                         {
                             error = new Exception(string.Format("Failed to confirm: {0}", confirmationMessage));
                         }
@@ -374,13 +374,13 @@ namespace Dps.Client.Powershell.Snapin
                                 setting.StorageSystemDescription,
                                 lastValidateSettingException);
 
-                            ShouldProcessReason = ShouldProcessReason.None;
+                            shouldProcessReason = ShouldProcessReason.None;
 
                             // Confirming here saves settings that could not be verified. Declining
                             // terminates with the connection details, except under -WhatIf.
-                            if (!ShouldProcess(confirmationMessage, queryMessage, MyCmdletName, out ShouldProcessReason))
+                            if (!ShouldProcess(confirmationMessage, queryMessage, MyCmdletName, out shouldProcessReason))
                             {
-                                if (ShouldProcessReason != ShouldProcessReason.WhatIf)
+                                if (shouldProcessReason != ShouldProcessReason.WhatIf)
                                 {
                                     error = new Exception(string.Format(
                                         "The new settings for the storage system '{0}' could not be used to connect to the storage system Details: {1}.",
@@ -398,7 +398,7 @@ namespace Dps.Client.Powershell.Snapin
             // target.
             if (error != null)
             {
-                string targetObject = ((StorageSystemSetting)settings[0]).StorageSystemName;
+                string targetObject = settings[0].StorageSystemName;
 
                 ThrowTerminatingError(
                         new ErrorRecord(
@@ -455,9 +455,9 @@ namespace Dps.Client.Powershell.Snapin
         }
 
         /// <summary>
-        /// InitalizeDefaultPropertyValues - After each process record, reset the port to its default value.       
+        /// InitializeDefaultPropertyValues - After each process record, reset the port to its default value.       
         /// </summary>
-        private void InitalizeDefaultPropertyValues()
+        private void InitializeDefaultPropertyValues()
         {
             m_Port = null;
         }

@@ -81,7 +81,7 @@ namespace Dps.Client.Powershell.Snapin
             {  
                 // Runs even when DoProcessRecord throws a terminating error; here it has nothing
                 // to reset.
-                InitalizeDefaultPropertyValues();
+                InitializeDefaultPropertyValues();
  
                 WriteDebug(String.Format("{0} - Process record end", MyCmdletName));
             }
@@ -222,7 +222,7 @@ namespace Dps.Client.Powershell.Snapin
             }
         }
 
-        private void InitalizeDefaultPropertyValues()
+        private void InitializeDefaultPropertyValues()
         {
             
         }
@@ -238,7 +238,7 @@ namespace Dps.Client.Powershell.Snapin
     public class GetDpsStorageSystem : TDataProtectionCmdlet
     {
         // backing fields
-        private string[] m_StoragSystemAddresses = new string[] {".*"};
+        private string[] m_StorageSystemAddresses = new string[] {".*"};
 
         // 
         // By Name Default setting
@@ -253,8 +253,8 @@ namespace Dps.Client.Powershell.Snapin
         [Alias("Name")]
         public string[] StorageSystemAddress
         {
-            get { return m_StoragSystemAddresses; }
-            set { m_StoragSystemAddresses = value; }
+            get { return m_StorageSystemAddresses; }
+            set { m_StorageSystemAddresses = value; }
         }
 
         [Parameter(Mandatory = false,
@@ -285,7 +285,7 @@ namespace Dps.Client.Powershell.Snapin
             }
             finally
             {  
-                InitalizeDefaultPropertyValues();
+                InitializeDefaultPropertyValues();
  
                 WriteDebug(String.Format("{0} - Process record end", MyCmdletName));
             }
@@ -369,7 +369,7 @@ namespace Dps.Client.Powershell.Snapin
             }
         }
 
-        private void InitalizeDefaultPropertyValues()
+        private void InitializeDefaultPropertyValues()
         {
             // Puts back the match-all default after each record, so an address bound for one
             // pipeline input does not carry over to the next.

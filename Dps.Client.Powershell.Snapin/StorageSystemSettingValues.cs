@@ -6,7 +6,7 @@ using DraleLin;
 namespace Dps.Client.Powershell.Snapin
 {
     /// <summary>
-    /// StorageSystemSettingValues  - Object class containing values that are used to connect to a stroage system. 
+    /// StorageSystemSettingValues  - Object class containing values that are used to connect to a storage system. 
     /// </summary>
     public class StorageSystemSettingValues
     {
@@ -18,7 +18,7 @@ namespace Dps.Client.Powershell.Snapin
 
         #region Properties
         /// <summary>
-        /// StorageSystemAddress - Address of the stroage system agent.
+        /// StorageSystemAddress - Address of the storage system agent.
         /// </summary>
         public string StorageSystemAddress
         {
@@ -37,9 +37,7 @@ namespace Dps.Client.Powershell.Snapin
             {
                 SecureString secureStringPassword = new SecureString();
 
-                char[] array = settingInternal.Credentials.Password.ToCharArray();
-
-                foreach (char passwordChar in array)
+                foreach (char passwordChar in settingInternal.Credentials.Password)
                 {
                     secureStringPassword.AppendChar(passwordChar);
                 }

@@ -58,7 +58,7 @@ namespace DraleLin
       {
         SupportConfig.GetSupportDirectory(ref opContext.supportPaths);
 
-        Form parentForm = (Form)this;
+        Form parentForm = this;
         CollectLogsForm thisForm = this;
         opContext.progress = new SupportProgressCollectLogs(ref thisForm, ref parentForm);
 

@@ -1,7 +1,7 @@
 namespace DraleLin.Properties
 {
   /// <summary>
-  /// The support GUI's resources (Resources\Icon.resx).
+  /// The support GUI's resources (DraleLin\Resources\Icon.resx).
   /// </summary>
   internal static class Resources
   {

@@ -65,13 +65,13 @@ namespace DraleLin
         /// </summary>
         public TdpsUpdater(PSCmdlet cmdlet, bool runningAsAdminIn)
         {
-            TdpsUpdaterIntitalize(cmdlet, runningAsAdminIn);
+            TdpsUpdaterInitialize(cmdlet, runningAsAdminIn);
         }
 
         /// <summary>
-        /// Second constructor to intialize object
+        /// Second constructor to initialize object
         /// </summary>
-        public void TdpsUpdaterIntitalize(PSCmdlet cmdlet, bool runningAsAdminIn)
+        public void TdpsUpdaterInitialize(PSCmdlet cmdlet, bool runningAsAdminIn)
         {
             m_runningAsAdmin = runningAsAdminIn;
             m_tdpsCmdlet = cmdlet;

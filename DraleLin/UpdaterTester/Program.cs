@@ -78,8 +78,8 @@ namespace DraleLin
 
         static void Main(string[] args)
         {
-            bool Upd = false;
-            string UpVer=string.Empty;
+            bool updateAvailable = false;
+            string updateVersion = string.Empty;
             
             PSCmdlet cmdlet = new ConsoleCmdlet();
             cmdlet.CommandRuntime = new ConsoleRuntime();
@@ -89,7 +89,7 @@ namespace DraleLin
 
             tdpsUpdater.InitiateSSLTrust();
 
-            tdpsUpdater.CheckForUpdate(ref Upd, ref UpVer);
+            tdpsUpdater.CheckForUpdate(ref updateAvailable, ref updateVersion);
 
             tdpsUpdater.DownloadImage();
 

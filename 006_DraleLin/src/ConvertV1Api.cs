@@ -26,7 +26,7 @@ namespace DraleLin
 				ZebiStorageId lunId;
 				foreach ( string lunName in snapRequestV1.lunIds )
 				{
-					lunId = new ZebiStorageId( lunName, ZebiIdType.Name, "*", "*" );
+					lunId = new ZebiStorageId( lunName, ZebiIdType.ZEBI_ID_LUNID, "*", "*" );
 					ids.Add( lunId );
 				}
 			}
@@ -94,7 +94,7 @@ namespace DraleLin
 				{
 					foreach ( string strlunId in findRequestV1.lunIds )
 					{
-						lunId = new ZebiStorageId( strlunId, ZebiIdType.Name, "*", "*" );
+						lunId = new ZebiStorageId( strlunId, ZebiIdType.ZEBI_ID_LUNID, "*", "*" );
 						ids.Add( lunId );
 					} //foreach
 				} //if

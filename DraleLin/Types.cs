@@ -51,7 +51,5 @@ namespace DraleLin
         ZEBI_ID_LUNID = 1,
         ZEBI_ID_UNCPATH = 2,
         ZEBI_ID_VSS_SHADOWID = 3,
-        // The v1 API names LUNs by their GUID.
-        Name = ZEBI_ID_LUNID,
     }
 }

@@ -58,7 +58,7 @@ namespace DraleLin
 
 		////
 		///
-		/// [create snapshot requet/response] version2: recommended
+		/// [create snapshot request/response] version2: recommended
 		///
 		/// create snapshots on specified luns
 		/// specify a backup type for these snapshots - Local , LocalAfterReplicate , LocalScheduled , LocalScheduledAfterReplicate

@@ -84,28 +84,28 @@ namespace DraleLin
                 return true;
             }
 
-            int temp1 = 0;
-            int temp2 = 0;
+            int powershellMajorVersion = 0;
+            int minorVersion = 0;
             PSSnapInInfo psInfo = null;
             try
             {
-                // Only the major part, temp1, is used below. If the query fails it stays at the
-                // default of 1.
-                this.GetPowershellVersion(ref temp1, ref temp2);
+                // Only the major part is used below. If the query fails it stays at the default of
+                // 1.
+                this.GetPowershellVersion(ref powershellMajorVersion, ref minorVersion);
 
                 version = 8;
-                temp2 = 0;
+                minorVersion = 0;
                 // On failure this throws before the version fields are set, so they keep -1.
-                if (!TApplicationExchange.GetInstalledExchangeVersion(ref version, ref temp2))
+                if (!TApplicationExchange.GetInstalledExchangeVersion(ref version, ref minorVersion))
                 {
                     throw new Exception("Failed to get exchange version propably not installed");
                 }
                 majorVersionExchange = version;
-                minorVersionExchange = temp2;
+                minorVersionExchange = minorVersion;
                 
                 // A runspace is built only for major version 8. Any other version leaves invoker
                 // and runSpace null, so IsInitialized reports false even though success is true.
-                if (temp1 < 2 || version < 14)
+                if (powershellMajorVersion < 2 || version < 14)
                 {
                     if (8 == version)
                     {

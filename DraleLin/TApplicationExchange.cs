@@ -19,7 +19,7 @@ namespace DraleLin
         private String exchangeServerName;
         private String hostMachine;
         private TApplicationExchangePowershell powershell;
-        private bool machineMemmberOfCcr;
+        private bool machineMemberOfCcr;
 
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace DraleLin
             this.exchangeServerName = exchangeServerName;
             this.hostMachine = System.Environment.MachineName;
             TApplicationExchangePowershell powershell;
-            machineMemmberOfCcr = false;
+            machineMemberOfCcr = false;
 
             powershell = new TApplicationExchangePowershell();
             powershell.InitializeRunSpace(Environment.MachineName);
@@ -60,22 +60,20 @@ namespace DraleLin
             TApplicationExchange nodeTemp;
             IEnumerator<PSObject> iEnum;
             PSObject internalPsObject;
-            IEnumerator<PSObject> iEnum0;
+            IEnumerator<PSObject> serverEnum;
             bool isMailboxServer, isClustered;
 
             // Powershell member variables
             String nameMember, currentExHostMember, query;
             PSObject objectExchange;
-            List<PSObject> lwExchangeMailboxServers;
+            List<PSObject> mailboxServers;
             Collection<PSObject> psObjectExchange;
-            Collection<PSObject> psObjectExchange0;
-            lwExchangeMailboxServers = null;
+            Collection<PSObject> exchangeServers;
+            mailboxServers = null;
             String error;
             String member;
             PSObject hostOwningReplication;
-            Exception exception, exception0;
-            int hr;
-	
+
             int success;
             exchangeServer = null;
 
@@ -88,18 +86,18 @@ namespace DraleLin
                 if (TApplicationExchangePowershell.IsInitialized(nodeTemp.powershell) && 8 == nodeTemp.powershell.majorVersionExchange)
                 {
                     objectExchange = null;
-                    lwExchangeMailboxServers = new List<PSObject>();
-                    psObjectExchange0 = null;
+                    mailboxServers = new List<PSObject>();
+                    exchangeServers = null;
                     query = String.Empty;
                     error = string.Empty;
-                    if (nodeTemp.powershell.RunCmdLine(ref psObjectExchange0, ref error, "get-exchangeserver"))
+                    if (nodeTemp.powershell.RunCmdLine(ref exchangeServers, ref error, "get-exchangeserver"))
                     {
-                        iEnum0 = psObjectExchange0.GetEnumerator();
+                        serverEnum = exchangeServers.GetEnumerator();
                         try
                         {
-                            while (iEnum0.MoveNext())
+                            while (serverEnum.MoveNext())
                             {
-                                internalPsObject = iEnum0.Current;
+                                internalPsObject = serverEnum.Current;
                                 isMailboxServer = false;
                                 isClustered = false;
                                 try
@@ -127,17 +125,17 @@ namespace DraleLin
 
                                 if (isMailboxServer && isClustered)
                                 {
-                                    lwExchangeMailboxServers.Add(internalPsObject);
+                                    mailboxServers.Add(internalPsObject);
                                 }
                             }
                         }
                         finally
                         {
-                            iEnum0.Dispose();
+                            serverEnum.Dispose();
                         }
 
                         // loop for each mail box server and collect 
-                        foreach (PSObject iterValue in lwExchangeMailboxServers)
+                        foreach (PSObject iterValue in mailboxServers)
                         {
                             nameMember = iterValue.Properties["Name"].Value.ToString();
                             bool isReplication = false;
@@ -192,7 +190,7 @@ namespace DraleLin
                         // call.
                         if (0 == String.Compare(member, "NonShared", true))
                         {
-                            nodeTemp.machineMemmberOfCcr = true;
+                            nodeTemp.machineMemberOfCcr = true;
                         }
                     }
 
@@ -205,8 +203,7 @@ namespace DraleLin
             }
             catch (Exception except)
             {
-                exception0 = except;
-                _ = exception0.Message;
+                _ = except.Message;
                 // Every failure ends up as this single code.
                 success = unchecked((int)(-2147286787L));
             }
@@ -225,8 +222,8 @@ namespace DraleLin
             IEnumerator<PSObject> iEnum;
             PSObject internalPsObject;
             
-            string[] iAcctiveReplicationHosts, iOperationalReplicationHosts, iOperationalMachines ;
-            string iAcctiveReplicationHost, iOperationalReplicationHost, iOperationalMachine;
+            string[] iActiveReplicationHosts, iOperationalReplicationHosts, iOperationalMachines ;
+            string iActiveReplicationHost, iOperationalReplicationHost, iOperationalMachine;
             String machineToUpper, machineOperationalOwner;
             Exception iException;
             int success = 0;
@@ -253,14 +250,14 @@ namespace DraleLin
                                 internalPsObject = iEnum.Current;
                                 // Direct casts to string[]: a null array makes the foreach below
                                 // throw, and the method then returns the fixed failure code.
-                                iAcctiveReplicationHosts = (string[])internalPsObject.Properties["InUseReplicationHostNames"].Value;
+                                iActiveReplicationHosts = (string[])internalPsObject.Properties["InUseReplicationHostNames"].Value;
                                 iOperationalReplicationHosts = (String[])internalPsObject.Properties["OperationalReplicationHostNames"].Value;
                                 iOperationalMachines = (String[])internalPsObject.Properties["OperationalMachines"].Value;
 
-                                foreach (string host in iAcctiveReplicationHosts)
+                                foreach (string host in iActiveReplicationHosts)
                                 {
-                                    iAcctiveReplicationHost = host;
-                                    if (0 == String.Compare(nodeTemp.hostMachine, iAcctiveReplicationHost, true))
+                                    iActiveReplicationHost = host;
+                                    if (0 == String.Compare(nodeTemp.hostMachine, iActiveReplicationHost, true))
                                     {
                                         pCcrMemberNode = true;
                                     }
@@ -323,9 +320,9 @@ namespace DraleLin
             return success;
         }
 
-        public bool IsMachineMemmberOfCcr()
+        public bool IsMachineMemberOfCcr()
         {
-            return machineMemmberOfCcr;
+            return machineMemberOfCcr;
         }
 
         public unsafe int GetCluster(bool* pIsClustered, bool* pIsSharedCluster)

@@ -34,14 +34,11 @@ namespace DraleLin
         public string CalculateChecksum()
         {
             string szChecksum = null;
-            StringBuilder sBuilder;
             MD5 md5 = null;
             byte[] data;
-            Exception eException = null;
 
             data = null;
             szChecksum = String.Empty;
-            sBuilder = new StringBuilder();
 
             try 
             {
@@ -55,8 +52,7 @@ namespace DraleLin
             }
             catch(Exception ex)
             {
-                eException = ex;
-                throw new Exception(String.Format("Failed to calculate checksum for stream. error:{0}", eException.Message));
+                throw new Exception(String.Format("Failed to calculate checksum for stream. error:{0}", ex.Message));
             }
 
             return szChecksum;

@@ -1351,7 +1351,7 @@ namespace DraleLin
             string strKey = null;
 
             // Only MsSqlServer logins have a base key. Any other type throws.
-            if (ApplicationLoginType.eMsSqlLogin == loginType)
+            if (ApplicationLoginType.SqlServer == loginType)
             {
                 strKey = HostConfiguration.REGKEY_TS_MSQLPATH;
             }

@@ -20,14 +20,11 @@ namespace DraleLin
     }
 
     /// <summary>
-    /// Stored as a DWORD; a missing value reads as 1. The one login type goes by several names.
+    /// Stored as a DWORD; a missing value reads as 1.
     /// </summary>
     public enum ApplicationLoginType
     {
-        eMsSqlLogin = 1,
-        msSql = eMsSqlLogin,
-        SqlServer = eMsSqlLogin,
-        SQLCLUSTER = eMsSqlLogin
+        SqlServer = 1
     }
 
     /// <summary>
@@ -37,9 +34,7 @@ namespace DraleLin
     {
         AUTHTYPE_ERROR = 0,
         AUTHTYPE_WINDOWS = 1,
-        AUTHTYPE_MSSQL = 2,
-        Windows = AUTHTYPE_WINDOWS,
-        SQLServer = AUTHTYPE_MSSQL
+        AUTHTYPE_MSSQL = 2
     }
 
     /// <summary>

@@ -243,7 +243,7 @@ namespace DraleLin
         }
 
         public ApplicationLogin(string serverName, Exception exception)
-            : this(serverName, new NetworkCredential(), ApplicationLoginType.eMsSqlLogin, AuthenticationType.AUTHTYPE_WINDOWS, exception)
+            : this(serverName, new NetworkCredential(), ApplicationLoginType.SqlServer, AuthenticationType.AUTHTYPE_WINDOWS, exception)
         {
         }
 

@@ -25,7 +25,7 @@ namespace Mivenor.Dp.Install
 
             if (ConfigureApplicationLoginsListDialog.IsMsSqlLoginConfigurationNeeded())
             {
-                using (ConfigureApplicationLoginsListDialog logins = new ConfigureApplicationLoginsListDialog(ApplicationLoginType.SQLCLUSTER, "install", (Dictionary<string, string>)stateSaver, context))
+                using (ConfigureApplicationLoginsListDialog logins = new ConfigureApplicationLoginsListDialog(ApplicationLoginType.SqlServer, "install", (Dictionary<string, string>)stateSaver, context))
                 {
                     logins.ShowDialog();
                 }

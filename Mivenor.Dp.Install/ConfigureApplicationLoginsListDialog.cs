@@ -13,7 +13,7 @@ namespace Mivenor.Dp.Install
         /// <summary>
         /// ConstructDialog overwrites this default.
         /// </summary>
-        private ApplicationLoginType m_loginType = ApplicationLoginType.SQLCLUSTER;
+        private ApplicationLoginType m_loginType = ApplicationLoginType.SqlServer;
         private List<ApplicationLogin> m_attemptedLogins = new List<ApplicationLogin>();
         private List<ApplicationLogin> m_possibleLogins = new List<ApplicationLogin>();
         private string eventType = string.Empty;
@@ -45,7 +45,7 @@ namespace Mivenor.Dp.Install
 
             m_loginType = loginType;
             // Only SQLCLUSTER sets the label and title here; other types keep the designer text.
-            if (m_loginType == ApplicationLoginType.SQLCLUSTER)
+            if (m_loginType == ApplicationLoginType.SqlServer)
             {
                 labelApplicationLogin.Text = "Please configure your Microsft SQL Server login for better storage enumeration:";
                 this.Text = "Configure Microsoft SQL Server Logins";

@@ -23,21 +23,21 @@ namespace Mivenor.Dp.Install
         private List<ApplicationLogin>  m_attemptedLogins = new List<ApplicationLogin>();
 
         private String                  m_applicationName  = String.Empty;
-        private ApplicationLoginType    m_loginType        = ApplicationLoginType.msSql;
+        private ApplicationLoginType    m_loginType        = ApplicationLoginType.SqlServer;
 
         private static readonly String TXT_AUTHENTICATION_WIN = "Windows Authentication";
         private static readonly String TXT_AUTHENTICATION_SQL = "SQL Server Authentication";
         private Dictionary<string, AuthenticationType> stringToAuthenticationMap =
             new Dictionary<string, AuthenticationType>()
         {
-            { TXT_AUTHENTICATION_WIN, AuthenticationType.Windows },
-            { TXT_AUTHENTICATION_SQL, AuthenticationType.SQLServer },
+            { TXT_AUTHENTICATION_WIN, AuthenticationType.AUTHTYPE_WINDOWS },
+            { TXT_AUTHENTICATION_SQL, AuthenticationType.AUTHTYPE_MSSQL },
         };
         private Dictionary<AuthenticationType, string> authenticationToStringMap =
             new Dictionary<AuthenticationType, string>()
         {
-            { AuthenticationType.Windows, TXT_AUTHENTICATION_WIN },
-            { AuthenticationType.SQLServer, TXT_AUTHENTICATION_SQL },
+            { AuthenticationType.AUTHTYPE_WINDOWS, TXT_AUTHENTICATION_WIN },
+            { AuthenticationType.AUTHTYPE_MSSQL, TXT_AUTHENTICATION_SQL },
         };
         #endregion
 
@@ -132,7 +132,7 @@ namespace Mivenor.Dp.Install
             //
             switch (m_login.LoginType)
             {
-            case ApplicationLoginType.msSql:
+            case ApplicationLoginType.SqlServer:
                 m_applicationName = "Microsoft SQL Server";
                 break;
             default:
@@ -188,10 +188,10 @@ namespace Mivenor.Dp.Install
             // Any other Authentication value leaves the user name box unchanged.
             switch (login.Authentication)
             {
-                case AuthenticationType.Windows:
+                case AuthenticationType.AUTHTYPE_WINDOWS:
                     cboxUserName.Text = login.Credentials.UserName;
                     break;
-                case AuthenticationType.SQLServer:
+                case AuthenticationType.AUTHTYPE_MSSQL:
                     cboxUserName.Text = login.Credentials.UserName;
                     break;
             }
@@ -209,7 +209,7 @@ namespace Mivenor.Dp.Install
 
             switch (m_loginType)
             {
-            case ApplicationLoginType.msSql:
+            case ApplicationLoginType.SqlServer:
                 switch (m_listboxOperation)
                 {
                     case TListboxOperation.Add:
@@ -238,7 +238,7 @@ namespace Mivenor.Dp.Install
             String sResult = String.Empty;
             switch (m_loginType)
             {
-            case ApplicationLoginType.msSql:
+            case ApplicationLoginType.SqlServer:
                 sResult = "Microsoft SQL Server login";
                 break;
             default:
@@ -254,10 +254,10 @@ namespace Mivenor.Dp.Install
             String sResult = String.Empty;
             switch (m_login.Authentication)
             {
-                case AuthenticationType.Windows:
+                case AuthenticationType.AUTHTYPE_WINDOWS:
                     sResult = "Windows Account";
                     break;
-                case AuthenticationType.SQLServer:
+                case AuthenticationType.AUTHTYPE_MSSQL:
                     sResult = "SQL Server Account";
                     break;
                 default:
@@ -285,7 +285,7 @@ namespace Mivenor.Dp.Install
 
             // Windows mode may leave both password boxes empty. The match check below still
             // applies in both modes and is case-sensitive.
-            if (GetAuthenticationFromComboBox() != AuthenticationType.Windows)
+            if (GetAuthenticationFromComboBox() != AuthenticationType.AUTHTYPE_WINDOWS)
             {
                 if (String.IsNullOrEmpty(txtboxPassword.Text))
                 {
@@ -424,7 +424,7 @@ namespace Mivenor.Dp.Install
                 logins.Add(m_login);
                 // logins is passed by ref. Failures are read back from it, and the first failed
                 // entry's stored exception is rethrown.
-                hostConfig.SetApplicationLogins(ApplicationLoginType.msSql, ref logins);
+                hostConfig.SetApplicationLogins(ApplicationLoginType.SqlServer, ref logins);
 
                 if (hostConfig.CountFailedLogins(logins) > 0)
                 {
@@ -583,7 +583,7 @@ namespace Mivenor.Dp.Install
             // labels.
             switch(stringToAuthenticationMap[cboxAuthentication.Text])
             {
-                case AuthenticationType.SQLServer:
+                case AuthenticationType.AUTHTYPE_MSSQL:
                     {
                         cboxUserName.Enabled = true;
                         txtboxPassword.Enabled = true;
@@ -591,7 +591,7 @@ namespace Mivenor.Dp.Install
                         cboxUserName.Text = string.Empty;
                     }
                     break;
-                case AuthenticationType.Windows:
+                case AuthenticationType.AUTHTYPE_WINDOWS:
                     {
                         cboxUserName.Enabled = true;
                         txtboxPassword.Enabled = true;

@@ -32,7 +32,7 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
 	        }
 	        finally
 	        {
-                InitalizeDefaultPropertyValues();
+                InitializeDefaultPropertyValues();
 
                 WriteDebug(string.Format("{0} - Process record end", MyCmdletName));
             }
@@ -213,7 +213,7 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
             }
         }
 
-        private void InitalizeDefaultPropertyValues()
+        private void InitializeDefaultPropertyValues()
         {
         }
     }

@@ -92,7 +92,7 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
             }
             finally
             {
-                this.InitalizeDefaultPropertyValues();
+                this.InitializeDefaultPropertyValues();
                 WriteDebug(string.Format("{0} - Process record end", MyCmdletName));
             }
         }
@@ -147,9 +147,9 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
                 // Only the storage system name is taken back from the array connection copy. Its
                 // other fields are not copied. The name is changed in place, so the later
                 // existence lookup and the save both use the array address.
-                var array = new StorageSystemSetting(setting); 
-                system.GetArrayConnection(array);
-                setting.StorageSystemName = array.StorageSystemName;
+                var arraySetting = new StorageSystemSetting(setting); 
+                system.GetArrayConnection(arraySetting);
+                setting.StorageSystemName = arraySetting.StorageSystemName;
             }
             catch (Exception ex)
             {
@@ -383,7 +383,7 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
         /// <summary>
         /// Initialize this cmdlet's properties.
         /// </summary>
-        private void InitalizeDefaultPropertyValues()
+        private void InitializeDefaultPropertyValues()
         {
             // Clears the port so a value from one record cannot carry into the next.
             this.m_Port = null;

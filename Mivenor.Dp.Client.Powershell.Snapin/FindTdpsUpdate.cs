@@ -28,7 +28,7 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
             finally
             {
                 // Sits in finally, so it also runs when a terminating error is thrown.
-                this.InitalizeDefaultPropertyValues();
+                this.InitializeDefaultPropertyValues();
                 WriteDebug(string.Format("{0} - Process record end", MyCmdletName));
             }
         }
@@ -90,7 +90,7 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
         /// <summary>
         /// Initialize this cmdlet's properties.
         /// </summary>
-        private void InitalizeDefaultPropertyValues()
+        private void InitializeDefaultPropertyValues()
         {
         }
     }

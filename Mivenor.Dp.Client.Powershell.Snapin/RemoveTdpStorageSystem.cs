@@ -57,7 +57,7 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
             }
             finally
             {
-                this.InitalizeDefaultPropertyValues();
+                this.InitializeDefaultPropertyValues();
                 WriteDebug(string.Format("{0} - Process record end", MyCmdletName));
             }
         }
@@ -212,7 +212,7 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
         /// <summary>
         /// Initialize this cmdlet's properties.
         /// </summary>
-        private void InitalizeDefaultPropertyValues()
+        private void InitializeDefaultPropertyValues()
         {
         }
     }

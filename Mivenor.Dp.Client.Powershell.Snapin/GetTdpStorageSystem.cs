@@ -35,11 +35,11 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
         {
             get
             {
-                return m_StoragSystemAddresses;
+                return m_StorageSystemAddresses;
             }
             set
             {
-                m_StoragSystemAddresses = value;
+                m_StorageSystemAddresses = value;
             }
         }
 
@@ -69,7 +69,7 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
 	        }
 	        finally
 	        {
-                InitalizeDefaultPropertyValues();
+                InitializeDefaultPropertyValues();
 
                 WriteDebug(string.Format("{0} - Process record end", MyCmdletName));
             }
@@ -168,11 +168,11 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
             }
         }
 
-        private void InitalizeDefaultPropertyValues()
+        private void InitializeDefaultPropertyValues()
         {
             // Restores the per-record default name pattern. It runs in a finally block, so it is
             // reset even after a terminating error.
-            this.m_StoragSystemAddresses = new string[1] { ".*" };
+            this.m_StorageSystemAddresses = new string[1] { ".*" };
         }
 
         #endregion
@@ -184,7 +184,7 @@ namespace Mivenor.Dp.Client.Powershell.Snapin
 
         private HostConfiguration m_config = new HostConfiguration();
 
-        private string[] m_StoragSystemAddresses = new string[]{ ".*" };
+        private string[] m_StorageSystemAddresses = new string[]{ ".*" };
 
         #endregion
     }

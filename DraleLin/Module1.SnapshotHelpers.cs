@@ -849,14 +849,14 @@ internal unsafe partial class Module1 {
     /// Nothing is thrown here.
     /// </summary>
     internal static void ThrowTdpaException(CTdpaException* s, StringCa* messageIn) {
-        SetZebiStatusMessage((CZebiException*)s, messageIn, 0, ZebiCmdStatus.Success);
+        SetZebiStatusMessage((CZebiException*)s, messageIn, 0, ZebiCmdStatus.ZebiSuccess);
     }
 
     /// <summary>
     /// Same as ThrowTdpaException, except that hrIn is recorded and the status is always Failure.
     /// </summary>
     internal static void ThrowTdpaExceptionWithHr(CTdpaException* s, StringCa* messageIn, int hrIn) {
-        SetZebiStatusMessage((CZebiException*)s, messageIn, hrIn, ZebiCmdStatus.Failure);
+        SetZebiStatusMessage((CZebiException*)s, messageIn, hrIn, ZebiCmdStatus.ZebiFail);
     }
 
     /// <summary>

@@ -1090,16 +1090,16 @@ internal partial class Module1
 	/// </summary>
 	internal static int HRESULT_FROM_WIN32(uint x)
 	{
-		uint num;
+		uint hr;
 		if ((int)x <= 0)
 		{
-			num = x;
+			hr = x;
 		}
 		else
 		{
-			num = ((x & 0xFFFFu) | 0x80070000u);
+			hr = ((x & 0xFFFFu) | 0x80070000u);
 		}
-		return (int)num;
+		return (int)hr;
 	}
 
 	internal static unsafe ushort* wmemmove(ushort* _S1, ushort* _S2, ulong _N)
@@ -1323,20 +1323,19 @@ internal partial class Module1
 		try
 		{
 			HashSet<string> hashSet = new HashSet<string>();
-			string[] array = searchCriteriaIn;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < searchCriteriaIn.Length; i++)
 			{
-				string text = array[i];
-				if (hashSet.Contains(text))
+				string criterion = searchCriteriaIn[i];
+				if (hashSet.Contains(criterion))
 				{
 					DraleLin.StorageSystemSetting setting = new DraleLin.StorageSystemSetting();
-					setting.StorageSystemName = text;
-					setting.m_exception = new Exception("Unexpected duplicate search item detected, only honoring initial search request:" + text);
-					settingsFound[text] = setting;
+					setting.StorageSystemName = criterion;
+					setting.m_exception = new Exception("Unexpected duplicate search item detected, only honoring initial search request:" + criterion);
+					settingsFound[criterion] = setting;
 				}
 				else
 				{
-					hashSet.Add(text);
+					hashSet.Add(criterion);
 				}
 			}
 			// The order of the result follows the set's enumeration and is not guaranteed to
@@ -1393,15 +1392,13 @@ internal partial class Module1
 	/// </summary>
 	internal static string ToForwardSlashes(string valueIn)
 	{
-		string text = "";
+		string result = "";
 		for (int i = 0; i < valueIn.Length; i++)
 		{
 			char c = valueIn[i];
-			char c2 = (('\\' != c) ? c : '/');
-			c = c2;
-			text += c;
+			result += ('\\' != c) ? c : '/';
 		}
-		return text;
+		return result;
 	}
 
 	/// <summary>
@@ -2579,7 +2576,7 @@ internal partial class Module1
 		// Any text that is not one of the known names and does not parse as hex falls back to this
 		// value. The two-argument overload checks for this exact value to decide whether to use
 		// its own fallback.
-		int num = -2147011080;
+		int resultCode = -2147011080;
 		// A null or empty code counts as success (0). The overload below returns its caller's
 		// default instead.
 		if (string.IsNullOrEmpty(code))
@@ -2590,27 +2587,27 @@ internal partial class Module1
 		// give 0.
 		if (string.Compare("COMMAND_SUCCEED", code, true) == 0)
 		{
-			num = 0;
+			resultCode = 0;
 		}
 		else if (string.Compare("COMMAND_NOT_ATTEMPTED", code, true) == 0)
 		{
-			num = -2147216604;
+			resultCode = -2147216604;
 		}
 		else if (string.Compare("COMMAND_FAILED", code, true) == 0)
 		{
-			num = -2147286787;
+			resultCode = -2147286787;
 		}
 		else if (string.Compare("COMMAND_NOT_SUPPORTED", code, true) == 0)
 		{
-			num = -2147024846;
+			resultCode = -2147024846;
 		}
 		else if (string.Compare("EZEBI_SYNCREP_IN_TRANSITION", code, true) == 0)
 		{
-			num = -1073477119;
+			resultCode = -1073477119;
 		}
 		else if (string.Compare("EZEBI_SYNCREP_TARGET", code, true) == 0)
 		{
-			num = -1073477118;
+			resultCode = -1073477118;
 		}
 		else
 		{
@@ -2619,16 +2616,16 @@ internal partial class Module1
 			// Convert.ToUInt32 with base 16 also accepts a leading "0x".
 			try
 			{
-				num = (int)Convert.ToUInt32(code, 16);
+				resultCode = (int)Convert.ToUInt32(code, 16);
 			}
 			catch (Exception)
 			{
 				// A parse failure or a value above 0xFFFFFFFF lands here and produces the same
 				// fallback as unknown text.
-				num = -2147011080;
+				resultCode = -2147011080;
 			}
 		}
-		return num;
+		return resultCode;
 	}
 
 	/// <summary>
@@ -2643,28 +2640,28 @@ internal partial class Module1
 		{
 			return hrDefaultIn;
 		}
-		int num = ConvertResultCode(code);
+		int resultCode = ConvertResultCode(code);
 		// Only the unrecognised or unparsable fallback triggers the exception lookup. A recognised
 		// code, including success, is returned unchanged.
-		if (-2147011080 == num)
+		if (-2147011080 == resultCode)
 		{
 			if (null != exIn)
 			{
-				num = Marshal.GetHRForException(exIn);
+				resultCode = Marshal.GetHRForException(exIn);
 				// When the exception maps to this value, the caller's default is used instead. The
 				// lookup only replaces the fallback when the exception has a more specific
 				// HRESULT.
-				if (-2146233088 == num)
+				if (-2146233088 == resultCode)
 				{
-					num = hrDefaultIn;
+					resultCode = hrDefaultIn;
 				}
 			}
 			else
 			{
-				num = hrDefaultIn;
+				resultCode = hrDefaultIn;
 			}
 		}
-		return num;
+		return resultCode;
 	}
 
 	/// <summary>
@@ -3229,23 +3226,21 @@ internal partial class Module1
 	internal static unsafe int ValidateHostName(ushort* nameToCheck)
 	{
 		int result = 0;
-		int num = DnsValidateName_W(nameToCheck, _DNS_NAME_FORMAT.DnsNameHostnameFull);
+		int dnsStatus = DnsValidateName_W(nameToCheck, _DNS_NAME_FORMAT.DnsNameHostnameFull);
 		// This specific validation result is treated as acceptable, so the method returns 0 for
 		// it.
-		if (9556 != num)
+		if (9556 != dnsStatus)
 		{
-			int num2;
-			if (num <= 0)
+			if (dnsStatus <= 0)
 			{
-				num2 = num;
+				result = dnsStatus;
 			}
 			else
 			{
 				// For example, a result of 123 becomes 0x8007007B. Negative results are passed
 				// through as they are.
-				num2 = ((num & 0xFFFF) | -2147024896);
+				result = ((dnsStatus & 0xFFFF) | -2147024896);
 			}
-			result = num2;
 		}
 		return result;
 	}

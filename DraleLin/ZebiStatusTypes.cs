@@ -1,15 +1,12 @@
 namespace DraleLin
 {
     /// <summary>
-    /// Outcome of a storage array command; the native layer names the same values Success and
-    /// Failure.
+    /// Outcome of a storage array command.
     /// </summary>
     public enum ZebiCmdStatus
     {
         ZebiSuccess = 0,
-        ZebiFail = 1,
-        Success = ZebiSuccess,
-        Failure = ZebiFail
+        ZebiFail = 1
     }
 
     public enum ZebiCleanupStatus

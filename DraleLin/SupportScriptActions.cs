@@ -193,8 +193,6 @@ namespace DraleLin
         //
         public override void ConvertToScript()
         {
-            string temp = string.Empty;
-            
             // Only a blank description skips the banner; the constructors with one argument use
             // the command itself as the description.
             if(!string.IsNullOrEmpty(description))
@@ -227,10 +225,8 @@ namespace DraleLin
                     // Reports the failing command, its redirections and separators escaped so the
                     // echo only prints them, then VERIFY clears ERRORLEVEL so the next command's
                     // check is not tripped by this one.
-                    temp = string.Format("if ERRORLEVEL 1 echo detected error %ERRORLEVEL% on :{0}", scriptAction.Replace("^", "^^").Replace("&", "^&").Replace("|", "^|").Replace("<", "^<").Replace(">", "^>"));
-                    scriptedLines.Add(temp);
-                    temp = "VERIFY > NUL";
-                    scriptedLines.Add(temp);
+                    scriptedLines.Add(string.Format("if ERRORLEVEL 1 echo detected error %ERRORLEVEL% on :{0}", scriptAction.Replace("^", "^^").Replace("&", "^&").Replace("|", "^|").Replace("<", "^<").Replace(">", "^>")));
+                    scriptedLines.Add("VERIFY > NUL");
                     break;
                 default:
                     

@@ -21,19 +21,19 @@ internal partial class Module1
 
 	internal static bool baf;
 
-	internal static bool bah;
+	internal static bool hasDefaultDomain;
 
 	internal static bool bai;
 
-	internal static int baj;
+	internal static int moduleReferenceCount;
 
-	internal static bool bar;
+	internal static bool nativeExitPending;
 
-	internal static ulong bcq;
+	internal static ulong onExitSize;
 
-	internal static unsafe delegate*<void>* bcr;
+	internal static unsafe delegate*<void>* onExitBegin;
 
-	internal static unsafe delegate*<void>* bcs;
+	internal static unsafe delegate*<void>* onExitEnd;
 
 	internal static ushort traceLanguageId;
 

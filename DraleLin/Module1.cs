@@ -3345,7 +3345,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool HasDefaultDomain()
 	{
-		return bah;
+		return hasDefaultDomain;
 	}
 
 	internal static void ResetInitialized()
@@ -3417,11 +3417,11 @@ internal partial class Module1
 	{
 		_exit_callback();
 		baf = false;
-		if (bar)
+		if (nativeExitPending)
 		{
 			_cexit();
 			__native_startup_state = __enative_startup_state.__uninitialized;
-			bar = false;
+			nativeExitPending = false;
 		}
 		bai = false;
 		return 0;
@@ -3438,7 +3438,7 @@ internal partial class Module1
 		{
 			// The shared count is decremented before the exit callbacks run. Only the caller that
 			// brings it to zero performs the final process-wide cleanup.
-			bool lastReference = Interlocked.Decrement(ref baj) == 0;
+			bool lastReference = Interlocked.Decrement(ref moduleReferenceCount) == 0;
 			InvokeAppExitCallback();
 			if (lastReference)
 			{
@@ -3456,7 +3456,7 @@ internal partial class Module1
 		// and the nested exception are reported together.
 		try
 		{
-			bool lastReference = Interlocked.Decrement(ref baj) == 0;
+			bool lastReference = Interlocked.Decrement(ref moduleReferenceCount) == 0;
 			InvokeAppExitCallback();
 			if (lastReference)
 			{
@@ -3493,7 +3493,7 @@ internal partial class Module1
 	{
 		// The flag records whether the shared count was incremented, so a failure path undoes only
 		// an increment that really happened.
-		bool flag = false;
+		bool countIncremented = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
@@ -3508,8 +3508,8 @@ internal partial class Module1
 			}
 			finally
 			{
-				Interlocked.Increment(ref baj);
-				flag = true;
+				Interlocked.Increment(ref moduleReferenceCount);
+				countIncremented = true;
 			}
 			cgv(self);
 		}
@@ -3517,7 +3517,7 @@ internal partial class Module1
 		{
 			// Cleanup decrements the count and runs exit callbacks. It must come before the
 			// module-load exception is thrown, because that throw does not return.
-			if (flag)
+			if (countIncremented)
 			{
 				CleanupAfterFailure(self, innerException);
 			}
@@ -3527,7 +3527,7 @@ internal partial class Module1
 		}
 		catch
 		{
-			if (flag)
+			if (countIncremented)
 			{
 				CleanupAfterFailure(self, null);
 			}
@@ -3709,9 +3709,9 @@ internal partial class Module1
 		if (InitializeLock())
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(256);
-			bcr = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
-			bcs = bcr;
-			bcq = 32ul;
+			onExitBegin = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			onExitEnd = onExitBegin;
+			onExitSize = 32ul;
 			result = 1;
 		}
 		return result;

@@ -21,13 +21,13 @@ namespace DraleLin
         /// </summary>
         int tdpaMaximumDatasetsPerSnapshot = 64;           // Like UI allowed range of 5 through 64.  
         bool tdpaMaxDatasetsPerSnapshotEnabled = false;    // If false, default is tdpaMaximumDatasetsPerSnapshot.
-        int tdpaLogFlags = 0x7FFFFFFF;
-        int tdpaLogFilesMax = 365;
-        string tdpaLogPath = @"$(TargetDir)Log";
+        int tdpaLogFlags = SupConst.kTdpsLogFlags;
+        int tdpaLogFilesMax = SupConst.kTdpsMaxLogFiles;
+        string tdpaLogPath = SupConst.kTdpsLogPath;
 
-        int thwpLogFlags = 0x7FFFFFFF;
-        int thwpLogFilesMax = 365;
-        string thwpLogPath = @"$(TargetDir)Log";
+        int thwpLogFlags = SupConst.kTdpsLogFlags;
+        int thwpLogFilesMax = SupConst.kTdpsMaxLogFiles;
+        string thwpLogPath = SupConst.kTdpsLogPath;
 
         /// <summary>
         /// Reading the logging state here records the starting state that ResetTdpsLogging
@@ -57,7 +57,7 @@ namespace DraleLin
                 // keeps the defaults.
                 tdpaLogFlags = (int)Microsoft.Win32.Registry.GetValue(
                     @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services" +
-                    @"\MivenorDataProtectionAgent\Parameters\Log", "flags", 0x7FFFFFFF);
+                    @"\MivenorDataProtectionAgent\Parameters\Log", "flags", SupConst.kTdpsLogFlags);
 
                 tdpaLogPath = (string)Microsoft.Win32.Registry.GetValue(
                     @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services" +
@@ -65,7 +65,7 @@ namespace DraleLin
 
                 tdpaLogFilesMax = (int)Microsoft.Win32.Registry.GetValue(
                     @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services" +
-                    @"\MivenorDataProtectionAgent\Parameters\Log", "maxFiles", 365);
+                    @"\MivenorDataProtectionAgent\Parameters\Log", "maxFiles", SupConst.kTdpsMaxLogFiles);
             }
             catch (Exception e)
             {
@@ -80,7 +80,7 @@ namespace DraleLin
                 // settings still lets the provider's settings load.
                 thwpLogFlags = (int)Microsoft.Win32.Registry.GetValue(
                     @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services" +
-                    @"\MivenorVssHwProvider\Parameters\Log", "flags", 0x7FFFFFFF);
+                    @"\MivenorVssHwProvider\Parameters\Log", "flags", SupConst.kTdpsLogFlags);
 
                 thwpLogPath = (string)Microsoft.Win32.Registry.GetValue(
                     @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services" +
@@ -88,7 +88,7 @@ namespace DraleLin
 
                 thwpLogFilesMax = (int)Microsoft.Win32.Registry.GetValue(
                     @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services" +
-                    @"\MivenorVssHwProvider\Parameters\Log", "maxFiles", 365);
+                    @"\MivenorVssHwProvider\Parameters\Log", "maxFiles", SupConst.kTdpsMaxLogFiles);
             }
             catch (Exception e)
             {
@@ -115,12 +115,12 @@ namespace DraleLin
                 // initialize to default values
                 this.tdpaLoggingEnabled = true;
                 this.thwpLoggingEnabled = true;
-                tdpaLogFlags = 0x7FFFFFFF;
-                tdpaLogPath = @"$(TargetDir)Log";
-                tdpaLogFilesMax = 365;
-                thwpLogFlags = 0x7FFFFFFF;
-                thwpLogPath = @"$(TargetDir)Log";
-                thwpLogFilesMax = 365;
+                tdpaLogFlags = SupConst.kTdpsLogFlags;
+                tdpaLogPath = SupConst.kTdpsLogPath;
+                tdpaLogFilesMax = SupConst.kTdpsMaxLogFiles;
+                thwpLogFlags = SupConst.kTdpsLogFlags;
+                thwpLogPath = SupConst.kTdpsLogPath;
+                thwpLogFilesMax = SupConst.kTdpsMaxLogFiles;
 
                 // From major version 2 on, logging is switched by the flags value, where zero
                 // means off. Before version 2 it is switched by the directory value, where an
@@ -128,7 +128,7 @@ namespace DraleLin
                 if (info.FileMajorPart >= 2)
                 {
                     // microsoft expects log-path to be valid for tdp2.x, otherwise logging is not enabled
-                    ReadTdpsLoggingConfig(@"$(TargetDir)Log");
+                    ReadTdpsLoggingConfig(SupConst.kTdpsLogPath);
                     this.tdpaLoggingEnabled = (0 != this.tdpaLogFlags);
                     this.thwpLoggingEnabled = (0 != this.thwpLogFlags);
                 }
@@ -203,11 +203,11 @@ namespace DraleLin
                     // before writing.
                     if (string.IsNullOrEmpty(this.thwpLogPath))
                     {
-                        this.thwpLogPath = @"$(TargetDir)Log";
+                        this.thwpLogPath = SupConst.kTdpsLogPath;
                     }
                     if (0 == this.thwpLogFlags)
                     {
-                        this.thwpLogFlags = 0x7FFFFFFF;
+                        this.thwpLogFlags = SupConst.kTdpsLogFlags;
                     }
 
                     rootKey.SetValue(@"directory", this.thwpLogPath, RegistryValueKind.String);
@@ -246,11 +246,11 @@ namespace DraleLin
 
                     if (string.IsNullOrEmpty(this.tdpaLogPath))
                     {
-                        this.tdpaLogPath = @"$(TargetDir)Log";
+                        this.tdpaLogPath = SupConst.kTdpsLogPath;
                     }
                     if (0 == this.tdpaLogFlags)
                     {
-                        this.tdpaLogFlags = 0x7FFFFFFF;
+                        this.tdpaLogFlags = SupConst.kTdpsLogFlags;
                     }
                     
                     rootKey.SetValue(@"directory", this.tdpaLogPath, RegistryValueKind.String);

@@ -68,7 +68,7 @@ namespace DraleLin
         /// <summary>
         /// 3072 | 192 = 3264, which enables TLS 1.0 and 1.2 together.
         /// </summary>
-        public static int SECURITYPROTOCOL_TLS_1012     = 3072 | (int)(SecurityProtocolType.Tls);
+        public static int SECURITYPROTOCOL_TLS_1012     = SECURITYPROTOCOL_TLS_12 | SECURITYPROTOCOL_TLS_10;
         /// <summary>
         /// Zero leaves the protocol choice to the operating system.
         /// </summary>
@@ -77,7 +77,7 @@ namespace DraleLin
         /// This is the value GetSecurityProtocol returns when the registry holds none. It equals
         /// SECURITYPROTOCOL_TLS_1012 (3264).
         /// </summary>
-        public static int SECURITYPROTOCOL_TDPS_DEFAULT = 3072 | (int)(SecurityProtocolType.Tls);
+        public static int SECURITYPROTOCOL_TDPS_DEFAULT = SECURITYPROTOCOL_TLS_12 | SECURITYPROTOCOL_TLS_10;
 
         // ==================================================
         // Upgrade Constants

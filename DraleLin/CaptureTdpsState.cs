@@ -123,12 +123,12 @@ namespace DraleLin
                  
                 long bytesCopied = 0;
                 // 5120 MB, that is 5 GB, equals 5,368,709,120 bytes.
-                long bytesMaxToCopy = 5120L * 1024 * 1024;
+                long bytesMaxToCopy = SupConst.kFiveGigaBytes;
                 
                 long numberOfFilesCopied = 0;
                 // This limit only applies to files older than one week; newer files are copied
                 // regardless of count.
-                long numberOfFilesMaxToCopy = 300; 
+                long numberOfFilesMaxToCopy = SupConst.kMinTdpsLogFiles;
                 
                 // Copy files one at a time, latest to oldest
                 //                

@@ -19,7 +19,7 @@ namespace DraleLin
         /// The setter accepts only 5 through 64, and 64 is also the value used when nothing is
         /// configured.
         /// </summary>
-        int tdpaMaximumDatasetsPerSnapshot = 64;           // Like UI allowed range of 5 through 64.  
+        int tdpaMaximumDatasetsPerSnapshot = SupConst.kTdpsSnapshotDatasetMaxDefault;           // Like UI allowed range of 5 through 64.  
         bool tdpaMaxDatasetsPerSnapshotEnabled = false;    // If false, default is tdpaMaximumDatasetsPerSnapshot.
         int tdpaLogFlags = SupConst.kTdpsLogFlags;
         int tdpaLogFilesMax = SupConst.kTdpsMaxLogFiles;
@@ -404,12 +404,12 @@ namespace DraleLin
             try
             {
                 // Correct to default when needed, such as there was an exception.
-                tdpaMaximumDatasetsPerSnapshot = 64;
+                tdpaMaximumDatasetsPerSnapshot = SupConst.kTdpsSnapshotDatasetMaxDefault;
 
                 // The value is cast to int, so a non-DWORD value throws and the method returns 64.
                 object maxValue = Microsoft.Win32.Registry.GetValue(
                     @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services\" +
-                    @"MivenorDataProtectionAgent\Parameters\Support", "SnapshotVolumeMax", 64);
+                    @"MivenorDataProtectionAgent\Parameters\Support", "SnapshotVolumeMax", SupConst.kTdpsSnapshotDatasetMaxDefault);
                 if (null != maxValue)
                 {
                     // The stored value is not range-checked here. Only the setter enforces 5 to
@@ -463,16 +463,16 @@ namespace DraleLin
                 if (!tdpaMaxDatasetsPerSnapshotEnabled)
                     return;
 
-                if (maxSnapshotDatasets < 5)
+                if (maxSnapshotDatasets < SupConst.kTdpsSnapshotDatasetMaxMinimum)
                 {
                     throw new Exception(string.Format(
-                        "Maximum volumes per snapshot sub-job pass must be at least {0}.", 5));
+                        "Maximum volumes per snapshot sub-job pass must be at least {0}.", SupConst.kTdpsSnapshotDatasetMaxMinimum));
                 }
 
-                if (maxSnapshotDatasets > 64)
+                if (maxSnapshotDatasets > SupConst.kTdpsSnapshotDatasetMaxMaximum)
                 {
                     throw new Exception(string.Format(
-                        "Maximum volumes per snapshot sub-job pass must not be greater than {0}.", 64));
+                        "Maximum volumes per snapshot sub-job pass must not be greater than {0}.", SupConst.kTdpsSnapshotDatasetMaxMaximum));
                 }
 
                 RegistryKey rootKey = null;

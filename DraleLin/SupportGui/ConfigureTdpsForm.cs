@@ -132,7 +132,7 @@ namespace DraleLin
 
     private int cboxMaxSnapDatasets_Validating(object sender, CancelEventArgs e)
     {
-      int snapDatasetsMax = 64; // default value within range
+      int snapDatasetsMax = SupConst.kTdpsSnapshotDatasetMaxDefault;
       string szMaxValue = "";
 
       try

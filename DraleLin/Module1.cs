@@ -3221,7 +3221,7 @@ internal partial class Module1
 
 	/// <summary>
 	/// Returns 0 when the DNS validation result is zero or is the one code tested below. Any other
-	/// positive result is wrapped the same way as HRESULT_FROM_WIN32.
+	/// positive result is wrapped by HRESULT_FROM_WIN32.
 	/// </summary>
 	internal static unsafe int ValidateHostName(ushort* nameToCheck)
 	{
@@ -3231,16 +3231,9 @@ internal partial class Module1
 		// it.
 		if (9556 != dnsStatus)
 		{
-			if (dnsStatus <= 0)
-			{
-				result = dnsStatus;
-			}
-			else
-			{
-				// For example, a result of 123 becomes 0x8007007B. Negative results are passed
-				// through as they are.
-				result = ((dnsStatus & 0xFFFF) | -2147024896);
-			}
+			// For example, a result of 123 becomes 0x8007007B. Negative results are passed
+			// through as they are.
+			result = HRESULT_FROM_WIN32((uint)dnsStatus);
 		}
 		return result;
 	}

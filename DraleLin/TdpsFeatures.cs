@@ -19,7 +19,7 @@ namespace DraleLin
         /// The setter accepts only 5 through 64, and 64 is also the value used when nothing is
         /// configured.
         /// </summary>
-        int tdpaMaximumDatasetsPerSnapshot = SupConst.kTdpsSnapshotDatasetMaxDefault;           // Like UI allowed range of 5 through 64.  
+        int tdpaMaximumDatasetsPerSnapshot = SupConst.kTdpsSnapshotDatasetMaxDefault; // Like UI allowed range of 5 through 64.  
         bool tdpaMaxDatasetsPerSnapshotEnabled = false;    // If false, default is tdpaMaximumDatasetsPerSnapshot.
         int tdpaLogFlags = SupConst.kTdpsLogFlags;
         int tdpaLogFilesMax = SupConst.kTdpsMaxLogFiles;
@@ -438,7 +438,7 @@ namespace DraleLin
 
                 object maxValue = Microsoft.Win32.Registry.GetValue(
                     @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services\" +
-                    @"MivenorDataProtectionAgent\Parameters\Support", "EnableComponentGrouping", 0);
+                    @"MivenorDataProtectionAgent\Parameters\Support", "EnableComponentGrouping", SupConst.kTdpsMaxDatasetsPerSnapshotEnabledDefaultInt);
                 if (null != maxValue)
                 {
                     // Any nonzero DWORD counts as enabled.

@@ -10,8 +10,8 @@ namespace DraleLin
                 SupportCmdLine cmdLine = new SupportCmdLine();
                 cmdLine.ParseCmd(args);
 
-                // A parse that throws skips every branch, and so does opHelp. In
-                // both cases nothing runs.
+                // A parse that throws skips every branch, and so does opHelp. In both cases nothing
+                // runs.
                 if (SupportOp.opReproduce == cmdLine.operation)
                 {
                     SupportOperationCollectLogs collectLogs = new SupportOperationCollectLogs();
